@@ -233,9 +233,9 @@ public class OfferManager : MonoBehaviour {
 
         bool isForNonPayingPlayers = false;
         // A player who has never bought anything gets the offer again, past maxActivations, once
-        // more than a day has passed by this measure. It also needs at least one earlier
-        // activation.
-        if (ShopManager.Instance.GetProductBoughtAmount() == 0 && (tempOffer.activations > 0 && (TimeManager.Instance.RealTime - tempOffer.duration) - tempOffer.expireTime > TIME_INTERVAL_OFFERS_NON_PAYING_USER)) {
+        // more than a day has passed since its last activation. It also needs at least one
+        // earlier activation.
+        if (ShopManager.Instance.GetProductBoughtAmount() == 0 && (tempOffer.activations > 0 && TimeManager.Instance.RealTime - (tempOffer.expireTime - tempOffer.duration) > TIME_INTERVAL_OFFERS_NON_PAYING_USER)) {
             isForNonPayingPlayers = true;
             tempOffer.increasePercentage = INCREASE_CHIPS_PERCENTAGE_OUT_OF_CHIPS_NON_PAYERS;
         }

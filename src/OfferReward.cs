@@ -23,7 +23,7 @@ public class OfferReward : MonoBehaviour
     {
         switch (currencyType)
         {
-            case ShopProductCurrencyType.SC:
+            case ShopProductCurrencyType.CHIPS:
                 text.text = UITools.ShortFormatNumber(amount, false) + " " + LanguageManager.GetText("CHIPS").ToUpper();
 
                 // amounts must be in ascending order and aligned index-for-index with images. The

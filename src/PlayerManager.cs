@@ -79,8 +79,6 @@ public class PlayerManager : MonoBehaviour
 				UserAvatar = playerInfo.avatar;
 				break;
 			}
-
-			break;
 		}
 	}
 
@@ -429,7 +427,8 @@ public class PlayerManager : MonoBehaviour
 	{
 		_userInfo.Reset();
 
-		OnUserInfoChanged(_userInfo);
+		if (OnUserInfoChanged != null)
+			OnUserInfoChanged(_userInfo);
 	}
 	
 	public void Save()

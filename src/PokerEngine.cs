@@ -239,7 +239,7 @@ public class PokerEngine : MonoBehaviour {
                             mGameData.Players.Add(mGameData.TotalPlayers[playerCounter]);
                             playerCounter++;
                         }
-                    } else {
+                    } else if (scheme[i][j] == 1) {
                         mGameData.OtherTablePlayers.Add(mGameData.TotalPlayers[playerCounter]);
                         playerCounter++;
                     }
@@ -545,6 +545,8 @@ public class PokerEngine : MonoBehaviour {
 			case PokerAction.ALLIN:
 				_amountCache = playerInfo.Stack;
 				playerInfo.AllIn = true;
+				if (playerInfo.IsHuman && GameEvents.OnUserAllin != null)
+					GameEvents.OnUserAllin ();
 
 				break;
 		}
@@ -669,6 +671,11 @@ public class PokerEngine : MonoBehaviour {
 				for (int j = 0; j < tempPot.Winners.Count; j++) {
 					if (tempPot.Winners [j].PlayerInfo.PlayerId == PlayerManager.Instance.UserInfo.PlayerId) {
 						GameEvents.WinHand (tempPot.Winners [j].CardsForResult, (HandValue)tempPot.Winners [j].HandValue, tempPot.Winners [j].PlayerInfo.HandCards);
+						// Each shown-down hand that lost this pot to the user counts as defeated.
+						foreach (PokerPlayerInfo loser in tempPot.EligiblePlayers) {
+							if (!tempPot.Winners.Exists (w => w.PlayerInfo == loser) && GameEvents.OnUserHandDefeated != null)
+								GameEvents.OnUserHandDefeated ((HandValue)loser.LastHandResult.HandValue);
+						}
 					}
 				}
 			}
@@ -696,6 +703,12 @@ public class PokerEngine : MonoBehaviour {
 		if (playersInReserve > 1 && !humanBusted) {
 			handleShortAndBigStack (mGameData);
 			handleOnFire (wonByFold);
+			// The user's big-stack and on-fire (at the cap of 100) states count each hand they hold.
+			PokerPlayerInfo human = GetPlayerById (humanPlayerId);
+			if (human.BigStackBully && GameEvents.OnPlayerIsBigStackBully != null)
+				GameEvents.OnPlayerIsBigStackBully ();
+			if (human.OnFire >= 100f && GameEvents.OnPlayerIsOnFire != null)
+				GameEvents.OnPlayerIsOnFire ();
 		}
 			
 		PokerEventHandler.DivideChips (mGameData.CurrentChipsPerPot);
@@ -910,9 +923,9 @@ public class PokerEngine : MonoBehaviour {
 			players.Add (pokerPlayerInfo);
 		}
 
-		// This assumes OtherTablePlayers holds at least playersToDrawFrom entries; Random.Range
-		// with an int upper bound excludes it.
-		while(players.Count < playersToDrawFrom){
+		// The draw stops early when OtherTablePlayers runs out; Random.Range with an int upper
+		// bound excludes it.
+		while(players.Count < playersToDrawFrom && mGameData.OtherTablePlayers.Count > 0){
 			int randomPlayerIndex = Random.Range (0, mGameData.OtherTablePlayers.Count);
 			PokerPlayerInfo pokerPlayerInfo = mGameData.OtherTablePlayers[randomPlayerIndex];
 			mGameData.OtherTablePlayers.RemoveAt(randomPlayerIndex);
@@ -949,6 +962,8 @@ public class PokerEngine : MonoBehaviour {
 		foreach (PokerPlayerInfo player in players) {
 			if (player.Stack > 0) {
 				mGameData.OtherTablePlayers.Add (player);
+			} else {
+				mPlayerRankList.Add (player);
 			}
 			UpdatePlayerInfoStack (player.PlayerId, player.Stack);
 		}
@@ -1179,6 +1194,7 @@ public class PokerEngine : MonoBehaviour {
 				endGamePot -= mPlayerRankList [i].Stack;
 			}
 
+			mPlayerRankList = mPlayerRankList.OrderByDescending (x => x.IsHuman).ToList ();
 			PokerPlayerInfo userInfo = new PokerPlayerInfo ();
 
 			userInfo.PlayerId = mPlayerRankList [0].PlayerId;
@@ -1199,6 +1215,7 @@ public class PokerEngine : MonoBehaviour {
 			userFinalRank.PlayerId = mPlayerRankList [index].PlayerId;
 			userFinalRank.SeatIndex = mPlayerRankList [index].SeatIndex;
 			userFinalRank.Name = mPlayerRankList [index].Name;
+			userFinalRank.IsHuman = mPlayerRankList [index].IsHuman;
 
 			for (int i = 0; i < mPlayerRankList.Count; i++) {
 				if (mPlayerRankList [i].PlayerId == userInfo.PlayerId) {
@@ -1214,6 +1231,7 @@ public class PokerEngine : MonoBehaviour {
 			mPlayerRankList [index].PlayerId = userInfo.PlayerId;
 			mPlayerRankList [index].SeatIndex = userInfo.SeatIndex;
 			mPlayerRankList [index].Name = userInfo.Name;
+			mPlayerRankList [index].IsHuman = userInfo.IsHuman;
 
 			int rank = 1;
 			DebugLog ("###### Rank list (total chips: " + mPlayerRankList.Sum (x => (x.Stack + x.TotalBet)) + ") ######");

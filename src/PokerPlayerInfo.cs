@@ -5,6 +5,7 @@ public enum PlayerTypes {
     None,
     Player,
     Bot,
+    loose_a, loose_p, thight_a, thight_p
 }
 
 public enum PokerAction {
@@ -16,13 +17,14 @@ public enum PokerAction {
     BET,
     RAISE,
     ALLIN,
-    POST_SB,
-    POST_BB,
+    SMALLBLIND,
+    BIGBLIND,
     STRADDLE,
     WATCH
 }
 
 public enum HandValue {
+    HIGH_CARD, PAIR, TWO_PAIR, THREE_OF_KIND, STRAIGHT, FLUSH, FULL_HOUSE, FOUR_OF_A_KIND, STRAIGHT_FLUSH, ROYAL_FLUSH
 }
 
 /// <summary>
@@ -53,9 +55,6 @@ public class PokerPlayerInfo
     public float _onFire;
     public bool IsHuman;
 
-    /// <summary>
-    /// This enum has no members, so only its default value exists.
-    /// </summary>
     public HandValue HandValue;  //player equipped hand value
     public int Rank;  //rank player on table
     /// <summary>

@@ -425,8 +425,7 @@ public class ReferralManager : Singleton<ReferralManager> {
 	}
 
 	/// <summary>
-	/// _newInvitees is not cleared here, so the next scene load can show the same popup again until
-	/// new data replaces the list.
+	/// _newInvitees is cleared here, so the next scene load does not reward the same invitees again.
 	/// </summary>
 	private void SaveNewInvitees () {
 		_processedInvitees.list.AddRange (_newInvitees);
@@ -437,6 +436,7 @@ public class ReferralManager : Singleton<ReferralManager> {
         {
 			OnInviterReceivedReward (_newInvitees.Count);
 		}
+		_newInvitees.Clear ();
 	}
 
 	private void ShowPopup (string titleText, string subTitleText, string messageText, System.Action buttonAction = null, int chipsReward = 0, bool exception = false) {

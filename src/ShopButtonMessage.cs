@@ -8,12 +8,12 @@ public class ShopButtonMessage : ButtonMessage
 	private void OnEnable()
 	{
 		// Any menu being shown hides this message, but only while it is enabled.
-		GameEvents.OnMenuShown += Close;
+		BaseMenu.OnMenuOpened += Close;
 	}
 
 	private void OnDisable()
 	{
-		GameEvents.OnMenuShown -= Close;
+		BaseMenu.OnMenuOpened -= Close;
 	}
 
 	public void Show(ShopButtonMessageType type, int increasePercentage = 0)

@@ -87,14 +87,14 @@ public class ShopTicketsRow
 				// Integer division: a max of 15 gives middle index 7.
 				int middleIndex = Mathf.RoundToInt((m_MaxTicketsInRow / 2));
 
-				if (ticketAmount != 1)
+				if (ticketAmount > 1)
 				{
 					int ticketsPerSide = Mathf.RoundToInt((ticketAmount / 2));
 					// option is 1 for an odd amount, and it adds one extra ticket on the left
 					// side.
 					int option = ticketAmount - (ticketsPerSide * 2);
 
-					for (int i = middleIndex; i < (middleIndex + ticketsPerSide < 15 ? middleIndex + ticketsPerSide : 15); i++)
+					for (int i = middleIndex; i < Mathf.Max(middleIndex + ticketsPerSide, ticketAmount); i++)
 					{
 						m_Tickets[i].color = Color.white;
 					}
@@ -104,7 +104,7 @@ public class ShopTicketsRow
 						m_Tickets[i].color = Color.white;
 					}
 				}
-				else
+				else if (ticketAmount == 1)
 				{
 					// A single ticket uses the slot before the middle one, for example index 6
 					// when the max is 15.

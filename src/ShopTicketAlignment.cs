@@ -1,0 +1,6 @@
+public enum ShopTicketAlignment
+{
+	Left,
+	Right,
+	Center
+}

@@ -1,0 +1,6 @@
+public enum ShopTicketRowPosition
+{
+	Back,
+	Front,
+	Middle
+}
