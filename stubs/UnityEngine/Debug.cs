@@ -14,7 +14,13 @@ namespace UnityEngine
 		public static void LogWarning(object message, Object context) => LogWarning(message);
 		public static void LogError(object message) => Output?.Invoke("Error: " + message);
 		public static void LogError(object message, Object context) => LogError(message);
-		public static void LogException(Exception exception) => Output?.Invoke("Exception: " + exception);
+		/// <summary>The exception and its stack, without the frames of the reflection call that ran the script.</summary>
+		public static void LogException(Exception exception)
+		{
+			var text = exception.ToString();
+			int cut = text.IndexOf("\n   at System.Reflection.", StringComparison.Ordinal);
+			Output?.Invoke("Exception: " + (cut < 0 ? text : text.Substring(0, cut)));
+		}
 		public static void LogException(Exception exception, Object context) => LogException(exception);
 	}
 

@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.Input and KeyCode: keys and mouse buttons that the host presses for one frame.
+// Stands in for UnityEngine.Input and KeyCode: keys that the host presses for one frame, and the mouse position.
 using System.Collections.Generic;
 
 namespace UnityEngine
