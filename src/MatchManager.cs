@@ -43,6 +43,8 @@ public class MatchManager : Singleton<MatchManager>
 	public Spot CurrentSpot;
 
 	private Action _onPokerLoaded;
+	// Told once the world is loaded: what listeners show in the Poker scene would go with it.
+	private MatchResultEventArgs _playedMatch;
 
 	public MatchInfo CurrentMatchInfo
 	{
@@ -75,6 +77,14 @@ public class MatchManager : Singleton<MatchManager>
 			PlayerManager.Instance.UserChips -= info.buyinChips;
 
 		List<PokerPlayerInfo> players = PlayerManager.Instance.GetAllPlayersForMatch(spot);
+		// The engine seats the first tableSize players at the user's table and the rest at other
+		// tables, where the user could not play.
+		PokerPlayerInfo user = players.Find(p => p.IsHuman);
+		if (players.IndexOf(user) >= info.tableSize)
+		{
+			players.Remove(user);
+			players.Insert(0, user);
+		}
 		players.ForEach(p => p.Stack = info.buyinChips);
 		PokerGameData gameData = new PokerGameData { buyinChips = info.buyinChips, tableSize = info.tableSize };
 
@@ -96,6 +106,13 @@ public class MatchManager : Singleton<MatchManager>
 
 	private void OnSceneLoaded(Scene scene, LoadSceneMode mode)
 	{
+		if (scene.name == SceneNames.WORLD_SCENE && _playedMatch != null)
+		{
+			MatchResultEventArgs result = _playedMatch;
+			_playedMatch = null;
+			if (OnMatchPlayed != null)
+				OnMatchPlayed(this, result);
+		}
 		if (scene.name != SceneNames.POKER_SCENE || _onPokerLoaded == null)
 			return;
 
@@ -107,7 +124,7 @@ public class MatchManager : Singleton<MatchManager>
 	/// <summary>
 	/// Pays the prize for the user's place, records the match, keeps the spot's best rewarded place
 	/// (after OnTournamentFinished, whose listeners compare with the one before) and returns to the
-	/// world.
+	/// world, where OnMatchPlayed tells the result.
 	/// </summary>
 	private void OnEndGame(List<PokerPlayerInfo> rankings, bool leftTable)
 	{
@@ -128,9 +145,7 @@ public class MatchManager : Singleton<MatchManager>
 			CurrentSpot.SaveData();
 		}
 
-		if (OnMatchPlayed != null)
-			OnMatchPlayed(this, new MatchResultEventArgs { position = position, chipsPrize = prize });
-
+		_playedMatch = new MatchResultEventArgs { position = position, chipsPrize = prize };
 		SceneLoader.Instance.LoadScene(SceneNames.WORLD_SCENE);
 	}
 
