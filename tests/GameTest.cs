@@ -1,0 +1,53 @@
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Base of the tests: the engine stand-in is global, so each test starts it afresh with its own
+/// data folder and the host's scene builders.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+	protected readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+
+	protected GameTest()
+	{
+		Environment.SetEnvironmentVariable("GAME_DATA_PATH", DataPath);
+		Environment.SetEnvironmentVariable("GAME_REMOTE_SETTINGS", null);
+		Environment.SetEnvironmentVariable("GAME_SERVER_SETTINGS", null);
+		EngineLoop.Reset();
+		Scenes.Register();
+	}
+
+	/// <summary>Points a stand-in's settings (GAME_REMOTE_SETTINGS, GAME_SERVER_SETTINGS) at a JSON file with this text.</summary>
+	protected void Settings(string variable, string json)
+	{
+		string path = Path.Combine(DataPath, variable + ".json");
+		Directory.CreateDirectory(DataPath);
+		File.WriteAllText(path, json);
+		Environment.SetEnvironmentVariable(variable, path);
+	}
+
+	/// <summary>Starts the game as the host does, from the start screen, and runs the frame loop.</summary>
+	protected void Launch(float seconds = 20f)
+	{
+		SceneManager.LoadScene(SceneNames.START_SCENE);
+		EngineLoop.Run(seconds);
+	}
+
+	/// <summary>Quits and starts the game again on the same saved data.</summary>
+	protected void Relaunch(float seconds = 20f)
+	{
+		EngineLoop.SendApplicationQuit();
+		EngineLoop.Reset();
+		Launch(seconds);
+	}
+
+	public void Dispose()
+	{
+		EngineLoop.Reset();
+	}
+}
