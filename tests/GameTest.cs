@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -19,8 +20,27 @@ public abstract class GameTest : IDisposable
 		Environment.SetEnvironmentVariable("GAME_REMOTE_SETTINGS", null);
 		Environment.SetEnvironmentVariable("GAME_SERVER_SETTINGS", null);
 		EngineLoop.Reset();
+		DropStaleHandlers(true);
 		Scenes.Register();
 	}
+
+	/// <summary>
+	/// Drops the static handlers that a reset leaves (Unity's process end would drop them): those of the
+	/// objects it destroyed and of the plain objects they held (managers that never unsubscribe), and,
+	/// before a test, an earlier test's own.
+	/// </summary>
+	protected static void DropStaleHandlers(bool earlierTests)
+	{
+		foreach (Type type in typeof(GameManager).Assembly.GetTypes())
+			if (!type.ContainsGenericParameters)
+				foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+					if (!field.IsInitOnly && field.GetValue(null) is Delegate handlers)
+						field.SetValue(null, Delegate.Combine(Array.FindAll(handlers.GetInvocationList(), h => !Stale(h.Target, earlierTests))));
+	}
+
+	static bool Stale(object target, bool earlierTests) =>
+		target is UnityEngine.Object o ? o == null
+		: target != null && target.GetType().Name != "<>c" && (earlierTests || target.GetType().Assembly != typeof(GameTest).Assembly);
 
 	/// <summary>Points a stand-in's settings (GAME_REMOTE_SETTINGS, GAME_SERVER_SETTINGS) at a JSON file with this text.</summary>
 	protected void Settings(string variable, string json)
@@ -43,6 +63,7 @@ public abstract class GameTest : IDisposable
 	{
 		EngineLoop.SendApplicationQuit();
 		EngineLoop.Reset();
+		DropStaleHandlers(false);
 		Launch(seconds);
 	}
 

@@ -12,7 +12,6 @@ public class LaunchTests : GameTest
 {
 	public LaunchTests()
 	{
-		DeadHandlers.Drop();
 	}
 
 	[Fact]
@@ -100,21 +99,5 @@ public class LaunchTests : GameTest
 
 		Assert.Equal(66f, ((RectTransform)HUD.Instance.chipsButton.transform).anchoredPosition.x);
 		Assert.Equal(-66f, ((RectTransform)HUD.Instance.GetComponentInChildren<ShopButton>().transform).anchoredPosition.x);
-	}
-}
-
-/// <summary>
-/// Static handlers left by objects that an earlier test's reset destroyed (Unity's process end
-/// would drop them); managers that never unsubscribe would otherwise answer again in every test.
-/// </summary>
-static class DeadHandlers
-{
-	public static void Drop()
-	{
-		foreach (Type type in typeof(GameEvents).Assembly.GetTypes())
-			if (!type.ContainsGenericParameters)
-				foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-					if (!field.IsInitOnly && field.GetValue(null) is Delegate handlers)
-						field.SetValue(null, Delegate.Combine(Array.FindAll(handlers.GetInvocationList(), h => !(h.Target is UnityEngine.Object o) || o != null)));
 	}
 }

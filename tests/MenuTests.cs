@@ -10,7 +10,6 @@ public class MenuTests : GameTest
 {
 	public MenuTests()
 	{
-		DeadHandlers.Drop();
 	}
 
 	static T Menu<T>() where T : Component => MenuManager.Instance.GetComponentInChildren<T>(true);

@@ -58,7 +58,7 @@ public class ObjectivesTests : SocialGameTest
 		chips = PlayerManager.Instance.UserChips;
 		Input.PressKey(KeyCode.E);
 		EngineLoop.Run(10);
-		Restart();
+		Relaunch();
 		Assert.Equal(chips, PlayerManager.Instance.UserChips);
 		Assert.Equal(1, Statistics.Instance.data.objectivesCompleted);
 		Assert.Null(Objective);

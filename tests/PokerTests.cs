@@ -39,17 +39,6 @@ public abstract class PokerTest : GameTest
 		TurnTimes.Clear();
 		Showdowns.Clear();
 		Ranking = null;
-		DropDeadHandlers();
-	}
-
-	/// <summary>Handlers of objects that an earlier test destroyed stay on static events that the code
-	/// never leaves (Unity's process end would clear them); they are dropped.</summary>
-	protected static void DropDeadHandlers()
-	{
-		foreach (Type t in typeof(PokerEngine).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
-			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-				if (typeof(Delegate).IsAssignableFrom(f.FieldType) && f.GetValue(null) is Delegate d)
-					f.SetValue(null, Delegate.Combine(d.GetInvocationList().Where(h => !(h.Target is Object o) || o != null).ToArray()));
 	}
 
 	protected static List<CardInfo> Cards(string cards) => cards.Split(' ').Select(c => new CardInfo { Value = "23456789TJQKA".IndexOf(c[0]) + 2, Suit = (CardSuit)"cdhs".IndexOf(c[1]) }).ToList();
@@ -90,7 +79,7 @@ public abstract class PokerTest : GameTest
 	{
 		EngineLoop.SendApplicationQuit();
 		EngineLoop.Reset();
-		DropDeadHandlers();
+		DropStaleHandlers(false);
 		Turns.Clear();
 		TurnTimes.Clear();
 		Launch();

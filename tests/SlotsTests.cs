@@ -15,7 +15,6 @@ public class SlotsTests : GameTest
 {
 	public SlotsTests()
 	{
-		DeadHandlers.Drop();
 	}
 
 	/// <summary>Goes from the world to the slots scene, as the slots spot does, and builds the menu.</summary>

@@ -14,31 +14,11 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Base of the social and objectives tests. The game's static events outlive EngineLoop.Reset, so the
-/// handlers of objects from earlier runs are dropped before each test and on each restart.
+/// Base of the social and objectives tests: the server's records and the menus' texts.
 /// </summary>
 public abstract class SocialGameTest : GameTest
 {
 	protected const string Device = "local-test-device";
-
-	protected SocialGameTest() => DropStaleHandlers();
-
-	static void DropStaleHandlers()
-	{
-		foreach (Type type in typeof(GameManager).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
-			foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-				if (!f.IsInitOnly && f.GetValue(null) is Delegate d)
-					f.SetValue(null, d.GetInvocationList().Where(h => h.Target == null || h.Target.GetType().Name == "<>c").Aggregate((Delegate)null, Delegate.Combine));
-	}
-
-	/// <summary>Quits and starts again on the same saved data.</summary>
-	protected void Restart()
-	{
-		EngineLoop.SendApplicationQuit();
-		EngineLoop.Reset();
-		DropStaleHandlers();
-		Launch();
-	}
 
 	/// <summary>The server stand-in with these records (JSON of Server.State), kept in a state file.</summary>
 	protected void ServerHas(string records)
@@ -85,7 +65,7 @@ public class SocialTests : SocialGameTest
 		var shared = Assert.Single(NativeShare.Shared);
 		Assert.Equal((Text("RF_SHARE_TITLE"), Text("RF_SHARE_MESSAGE"), "https://invite.localhost/" + code), shared);
 		Assert.Contains(code, Server.Records.inviterCodes);
-		Restart();
+		Relaunch();
 		Assert.Equal(code, ReferralManager.Instance.ReferralCode);
 		Assert.Equal("https://invite.localhost/" + code, ReferralManager.Instance.ReferralLink);
 	}
@@ -306,7 +286,7 @@ public class SocialTests : SocialGameTest
 		Assert.False(personal.personalMessageMenu.gameObject.activeSelf);
 		Assert.True(PrivacyManager.Instance.ConsentGiven);
 		Assert.NotNull(FriendRequestManager.Instance.PlayerFriendCode);
-		Restart();
+		Relaunch();
 		Assert.False(PersonalMessageManager.Instance.personalMessageMenu.gameObject.activeSelf);
 		Assert.NotNull(FriendRequestManager.Instance.PlayerFriendCode);
 	}
@@ -337,7 +317,7 @@ public class SocialTests : SocialGameTest
 		Assert.Equal(count, SessionInfo.Instance.SessionCount);
 
 		int total = SessionInfo.Instance.SessionTimeTotal;
-		Restart();
+		Relaunch();
 		Assert.True(SessionInfo.Instance.SessionTimeTotal >= total + 19);
 		Assert.Equal(count, SessionInfo.Instance.SessionCount);
 	}
@@ -357,7 +337,7 @@ public class SocialTests : SocialGameTest
 		Assert.Equal(newSession ? count + 1 : count, SessionInfo.Instance.SessionCount);
 		Assert.Equal(newSession ? 0 : time, SessionInfo.Instance.SessionTime);
 		Assert.Equal(newSession ? (count + 1, time) : ((int, int)?)null, announced);
-		Restart();
+		Relaunch();
 		Assert.Equal(newSession ? count + 1 : count, SessionInfo.Instance.SessionCount);
 	}
 
