@@ -121,7 +121,10 @@ public static class Commands
 		if (type == typeof(object))
 		{
 			if (int.TryParse(s, out int i)) return i;
-			return s;
+			// An enum value named with its type, as `ShopMenuTab.TICKETS`.
+			int dot = s.LastIndexOf('.');
+			Type enumType = dot > 0 ? Assemblies.SelectMany(a => a.GetTypes()).FirstOrDefault(t => t.IsEnum && t.Name == s.Substring(0, dot)) : null;
+			return enumType != null ? Enum.Parse(enumType, s.Substring(dot + 1), true) : s;
 		}
 		if (typeof(Delegate).IsAssignableFrom(type)) return null;
 		return System.Convert.ChangeType(s, type, CultureInfo.InvariantCulture);
