@@ -19,29 +19,14 @@ public class ShopTests : GameTest
 {
 	const string REMOTE = "GAME_REMOTE_SETTINGS";
 
-	public ShopTests()
-	{
-		DropDeadHandlers();
-	}
-
 	// ---- helpers ----
-
-	/// <summary>Managers that live for the whole game keep their static subscriptions; a test's restart
-	/// destroys them, so their handlers are dropped as the end of the process would.</summary>
-	static void DropDeadHandlers()
-	{
-		foreach (Type t in typeof(OfferManager).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
-			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-				if (typeof(Delegate).IsAssignableFrom(f.FieldType) && f.GetValue(null) is Delegate d)
-					f.SetValue(null, Delegate.Combine(d.GetInvocationList().Where(h => !(h.Target is Object o) || o != null).ToArray()));
-	}
 
 	/// <summary>Quits and starts again on the same saved data: launched from the start screen, or bare.</summary>
 	void Restart(float seconds = 20f, bool launch = true)
 	{
 		EngineLoop.SendApplicationQuit();
 		EngineLoop.Reset();
-		DropDeadHandlers();
+		DropStaleHandlers(false);
 		if (launch)
 			Launch(seconds);
 	}
