@@ -127,6 +127,11 @@ public static class Commands
 			return enumType != null ? Enum.Parse(enumType, s.Substring(dot + 1), true) : s;
 		}
 		if (typeof(Delegate).IsAssignableFrom(type)) return null;
+		if (type == typeof(Vector2) || type == typeof(Vector3))
+		{
+			float[] v = s.Split(',').Select(ParseFloat).ToArray();
+			return type == typeof(Vector2) ? new Vector2(v[0], v[1]) : new Vector3(v[0], v[1], v.Length > 2 ? v[2] : 0f);
+		}
 		return System.Convert.ChangeType(s, type, CultureInfo.InvariantCulture);
 	}
 

@@ -31,18 +31,14 @@ public class TableTests : PokerTest
 		Assert.Equal("Miami", GameObject.Find("SpotName").GetComponent<Text>().text);
 
 		// Colours of the spot's cluster: an object named TableColor takes the sea's.
-		Image sea = Scenes.Add<Image>("TableColor"), table = Scenes.Add<Image>("Felt");
-		sea.gameObject.AddComponent<SetToClusterColor>();
-		table.gameObject.AddComponent<SetToClusterColor>();
-		SetPokerColor halo = Scenes.Add<Text>("Halo").gameObject.AddComponent<SetPokerColor>();
-		halo.clusterColor = SetPokerColor.Colors.Halo;
-		halo.alpha = 0.5f;
+		Image sea = GameObject.Find("TableColor").GetComponent<Image>(), table = GameObject.Find("Felt").GetComponent<Image>();
+		Text halo = GameObject.Find("Halo").GetComponent<Text>();
 		EngineLoop.Frame();
 		ClusterManager colors = ClusterManager.Instance;
 		Assert.Equal(colors.GetSeaColorOfClusterId(ClusterID.CLUSTER_1), sea.color);
 		Assert.Equal(colors.GetTableColorOfClusterId(ClusterID.CLUSTER_1), table.color);
 		Color c = colors.GetHaloColorOfClusterId(ClusterID.CLUSTER_1);
-		Assert.Equal(new Color(c.r, c.g, c.b, 0.5f), halo.GetComponent<Text>().color);
+		Assert.Equal(new Color(c.r, c.g, c.b, 0.5f), halo.color);
 
 		GameObject.Find("RankingButton").GetComponent<Button>().onClick.Invoke();
 		Assert.True(HUD.Instance.rankingPanel.activeSelf);
@@ -95,18 +91,7 @@ public class TableTests : PokerTest
 	public void ChipAndCardFlightsWithTheirCallbacksAndSounds()
 	{
 		Launch();
-		GameObject go = Scenes.Go("PokerTween", null, false);
-		PokerTween tween = go.AddComponent<PokerTween>();
-		tween.cards = new List<GameObject> { Scenes.Add<RectTransform>("Card", go.transform).gameObject };
-		tween.chips = new List<GameObject>();
-		for (int i = 0; i < 2; i++)
-		{
-			FicheStack stack = Scenes.Add<RectTransform>("Chips" + i, go.transform).gameObject.AddComponent<FicheStack>();
-			Scenes.Set(stack, "_fiche", Scenes.Add<Image>("Fiche", stack.transform, false));
-			Scenes.Set(stack, "_ficheSprites", Enumerable.Range(0, 15).Select(v => Scenes.Art("fiche" + v)).ToArray());
-			tween.chips.Add(stack.gameObject);
-		}
-		go.SetActive(true);
+		PokerTween tween = Scenes.Tween(null);
 		List<string> sounds = SoundManager.Instance.playedClips;
 		List<object[]> done = new List<object[]>();
 
