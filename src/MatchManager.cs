@@ -65,11 +65,17 @@ public class MatchManager : Singleton<MatchManager>
 
 	/// <summary>
 	/// The user pays the buy-in (the tickets when the spot asks for any, else the chips), every
-	/// player gets buyinChips as stack, and the match starts once the Poker scene is loaded.
+	/// player gets buyinChips as stack, and the match starts once the Poker scene is loaded. A buy-in
+	/// the user can't pay is refused, and the out-of-tickets or out-of-chips offer tried.
 	/// </summary>
 	public void StartMatch(Spot spot)
 	{
 		MatchInfo info = spot.matchInfo;
+		if (info.buyinTickets > 0 ? info.buyinTickets > PlayerManager.Instance.UserTickets : info.buyinChips > PlayerManager.Instance.UserChips)
+		{
+			OfferManager.Instance.TryToActivateOffer(info.buyinTickets > 0 ? OfferType.OUT_OF_TICKETS : OfferType.OUT_OF_CHIPS);
+			return;
+		}
 		CurrentSpot = spot;
 		if (info.buyinTickets > 0)
 			PlayerManager.Instance.UserTickets -= info.buyinTickets;
@@ -123,11 +129,14 @@ public class MatchManager : Singleton<MatchManager>
 
 	/// <summary>
 	/// Pays the prize for the user's place, records the match, keeps the spot's best rewarded place
-	/// (after OnTournamentFinished, whose listeners compare with the one before) and returns to the
-	/// world, where OnMatchPlayed tells the result.
+	/// with a trophy to collect (after OnTournamentFinished, whose listeners compare with the one
+	/// before) and returns to the world, where OnMatchPlayed tells the result. A second end before
+	/// the world is loaded is ignored.
 	/// </summary>
 	private void OnEndGame(List<PokerPlayerInfo> rankings, bool leftTable)
 	{
+		if (_playedMatch != null)
+			return;
 		int position = rankings.Find(p => PlayerManager.Instance.IsUser(p.PlayerId)).Rank;
 		long prize = GetChipsPrize(CurrentSpot, position);
 		bool won = CheckMatchWon(CurrentSpot, position);
@@ -142,6 +151,7 @@ public class MatchManager : Singleton<MatchManager>
 		if (won && (data.finishedAtPosition == 0 || position < data.finishedAtPosition))
 		{
 			data.finishedAtPosition = position;
+			data.trophyToCollect = true;
 			CurrentSpot.SaveData();
 		}
 

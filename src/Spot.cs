@@ -15,6 +15,10 @@ public class SpotData
 	/// Best rewarded place reached at this spot; 0 until there is one.
 	/// </summary>
 	public int finishedAtPosition;
+	/// <summary>
+	/// Set by a finish better than the best before, until the user taps the trophy.
+	/// </summary>
+	public bool trophyToCollect;
 }
 
 /// <summary>
@@ -27,6 +31,7 @@ public class Spot : MonoBehaviour
 	public ClusterID clusterId;
 	public SpotState state;
 	public MatchInfo matchInfo;
+	public GameObject trophy;
 
 	private SpotData _data;
 
@@ -46,6 +51,15 @@ public class Spot : MonoBehaviour
 	}
 
 	/// <summary>
+	/// Names the spot's label (with the ticket sprite for a ticket spot) and shows its trophy if one waits.
+	/// </summary>
+	public void ShowOnMap()
+	{
+		GetComponent<SpotText>().SetSpotName(spotId, matchInfo.buyinTickets > 0);
+		trophy.SetActive(data.trophyToCollect);
+	}
+
+	/// <summary>
 	/// A tap on the spot: enters its match.
 	/// </summary>
 	public void ClickedSpot()
@@ -54,10 +68,15 @@ public class Spot : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A tap on the spot's trophy.
+	/// A tap on the spot's trophy collects it; without one it does nothing.
 	/// </summary>
 	public void ClickedTrophy()
 	{
+		if (!data.trophyToCollect)
+			return;
+		data.trophyToCollect = false;
+		SaveData();
+		trophy.SetActive(false);
 		if (MapEvents.OnClickedTrophy != null)
 			MapEvents.OnClickedTrophy(this);
 	}

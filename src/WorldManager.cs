@@ -26,6 +26,11 @@ public class WorldManager : MonoBehaviour
 		_instance = this;
 	}
 
+	void Start()
+	{
+		clusters.ForEach(c => c.spots.ForEach(s => s.ShowOnMap()));
+	}
+
 	public WorldCluster GetCluster(ClusterID clusterId)
 	{
 		return clusters.Find(c => c.clusterId == clusterId);
