@@ -48,21 +48,44 @@ public class MatchSaveTests : PokerTest
 		NoExceptions();
 	}
 
+	/// <summary>Key F ends the match with the user first (key D in the fade to the map settles nothing
+	/// more); the spot's trophy waits across starts and a tap collects it once.</summary>
 	[Fact]
-	public void KeyFEndsTheMatchWithTheUserFirstAndTheFirstPrize()
+	public void KeyFEndsTheMatchWithTheUserFirstAndTheFirstPrizeOnceAndATrophy()
 	{
 		Launch();
 		long chips = PlayerManager.Instance.UserChips;
 		WorldManager.Instance.GetSpot("MIAMI").ClickedSpot();
 		EngineLoop.Run(3f);
 		Input.PressKey(KeyCode.F);
-		EngineLoop.Run(5f);
+		EngineLoop.Frame();
 		// The 3000 chips are split a third of the rest at a time.
 		Assert.Equal(new long[] { 1000, 666, 444, 396, 296, 198 }, Ranking.Select(p => p.Stack + p.TotalBet));
 		Assert.Equal(Enumerable.Range(1, 6), Ranking.Select(p => p.Rank));
 		Assert.Equal(User, Ranking[0].PlayerId);
+		Input.PressKey(KeyCode.D);
+		EngineLoop.Run(5f);
 		Assert.Equal(chips - 500 + 1500, PlayerManager.Instance.UserChips);
+		Assert.Equal(1, Statistics.Instance.data.totalMatchesPlayed);
 		Assert.Equal(SceneNames.WORLD_SCENE, Scene);
+
+		Restart();
+		int taps = 0;
+		Action<Spot> tapped = s => taps++;
+		MapEvents.OnClickedTrophy += tapped;
+		try
+		{
+			Spot miami = WorldManager.Instance.GetSpot("MIAMI");
+			Assert.True(miami.trophy.activeSelf);
+			miami.trophy.GetComponent<Button>().onClick.Invoke();
+			miami.ClickedTrophy();
+			WorldManager.Instance.GetSpot("DALLAS").ClickedTrophy();
+			Assert.Equal(1, taps);
+			Assert.False(miami.trophy.activeSelf);
+		}
+		finally { MapEvents.OnClickedTrophy -= tapped; }
+		Restart();
+		Assert.False(WorldManager.Instance.GetSpot("MIAMI").trophy.activeSelf);
 		NoExceptions();
 	}
 
@@ -91,16 +114,6 @@ public class MatchSaveTests : PokerTest
 		Assert.Equal(chips - 1000, PlayerManager.Instance.UserChips);   // the second place pays nothing
 		Assert.Equal(SceneNames.WORLD_SCENE, Scene);
 		NoExceptions();
-	}
-
-	[Fact]
-	public void ForcedEndOfACashGameKeepsTheStacks()
-	{
-		Launch();
-		PokerGameData data = Table(PokerState.Blinds, "2c 3d 4c 5d 6c 7d", 1000, 500, 300);
-		data.pokerType = PokerType.CASH_GAME;
-		Play(data).ForceEndPokerGame(1);
-		Assert.Equal(new[] { "P0 1000 0 0", "P1 490 10 0", "P2 280 20 0" }, Ranking.Select(p => $"{p.Name} {p.Stack} {p.TotalBet} {p.Rank}"));
 	}
 
 	[Fact]

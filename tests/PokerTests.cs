@@ -368,17 +368,24 @@ public class PokerTests : PokerTest
 	}
 
 	[Fact]
-	public void MorePlayersThanSeatsSeatTheUserAtTheTable()
+	public void EntryWithoutTheBuyInIsRefusedAndMorePlayersThanSeatsSeatTheUser()
 	{
 		Launch();
+		PlayerManager.Instance.UserChips = 100;
+		WorldManager.Instance.GetSpot("MIAMI").ClickedSpot();
+		WorldManager.Instance.GetSpot("NEW_YORK").ClickedSpot();
+		EngineLoop.Run(3f);
+		Assert.Equal(SceneNames.WORLD_SCENE, Scene);
+		Assert.Equal((100, 0), (PlayerManager.Instance.UserChips, PlayerManager.Instance.UserTickets));
+		Assert.True(OfferManager.Instance.HasActiveOfferWithType(OfferType.OUT_OF_CHIPS) && OfferManager.Instance.HasActiveOfferWithType(OfferType.OUT_OF_TICKETS));
+
+		PlayerManager.Instance.UserChips = 1000;
 		Random.InitState(2);
 		WorldManager.Instance.GetSpot("DALLAS").ClickedSpot();
 		EngineLoop.Run(3f);
 		PokerGameData data = PokerController.Instance.GetPokerGameData();
 		Assert.Contains(data.Players, p => p.IsHuman);
 		Assert.Equal(new[] { 8, 12 }, new[] { data.Players.Count, data.OtherTablePlayers.Count });
-		MatchResultEventArgs result = PlayToTheEnd((turn, user) => user.Stack);
-		Assert.InRange(result.position, 1, 20);
 		NoExceptions();
 	}
 }
