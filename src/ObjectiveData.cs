@@ -1,7 +1,7 @@
 using System;
 
 /// <summary>
-/// One objective: reach targetAmount of objectiveType within duration seconds for the reward.
+/// One objective: reach targetAmount of objectiveType within duration seconds from startTime for the reward.
 /// Kept in ObjectivesSaveData, so field names are part of the save.
 /// </summary>
 [Serializable]
@@ -17,6 +17,8 @@ public class ObjectiveData
     public ShopProductCurrencyType rewardType;
     public int rewardAmount;
     public int duration;
+    /// <summary>TimeManager.RealTime when the objective was started.</summary>
+    public int startTime;
 }
 
 public enum ObjectiveType

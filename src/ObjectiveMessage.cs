@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
+using UnityEngine.SceneManagement;
 using DG.Tweening;
 
 /// <summary>
@@ -61,6 +62,13 @@ public class ObjectiveMessage : MonoBehaviour
         ObjectivesManager.OnObjectiveProgressChanged    += OnObjectiveProgressChanged;
         ObjectivesManager.OnObjectivesManagerStateChanged += OnObjectivesManagerStateChanged;
         BaseMenu.OnMenuClosed                           += OnMenuClosed;
+        SceneManager.sceneLoaded                        += OnSceneLoaded;
+    }
+
+    private void OnSceneLoaded(Scene scene, LoadSceneMode mode)
+    {
+        // The completed pop-up is enabled, and so plays a pending completion, on the world map.
+        m_ObjectiveCompletedMessage.gameObject.SetActive(scene.name == SceneNames.WORLD_SCENE);
     }
 
     private int GetCurrentAmount()
@@ -89,6 +97,7 @@ public class ObjectiveMessage : MonoBehaviour
         ObjectivesManager.OnObjectiveProgressChanged    -= OnObjectiveProgressChanged;
         ObjectivesManager.OnObjectivesManagerStateChanged -= OnObjectivesManagerStateChanged;
         BaseMenu.OnMenuClosed                           -= OnMenuClosed;
+        SceneManager.sceneLoaded                        -= OnSceneLoaded;
     }
 
     #endregion MONOBEHAVIOUR METHODS
@@ -138,10 +147,12 @@ public class ObjectiveMessage : MonoBehaviour
         }
 
         // Sets the flag even when the animation did not start. The completed pop-up plays on its
-        // own next enable.
+        // next enable: at once on the world map, else when the world map shows.
         if (progress >= maxProgress)
         {
+            m_ObjectiveCompletedMessage.gameObject.SetActive(false);
             m_ObjectiveCompletedMessage.ShowCompleted = true;
+            m_ObjectiveCompletedMessage.gameObject.SetActive(SceneManager.GetActiveScene().name == SceneNames.WORLD_SCENE);
         }
     }
 

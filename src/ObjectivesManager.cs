@@ -69,14 +69,19 @@ public class ObjectivesManager : Singleton<ObjectivesManager>
     }
 
     /// <summary>
-    /// Makes the objective with this id (from ObjectivesConfig) the active one, taking it out of
-    /// the day's offer.
+    /// Makes the objective with this id (from ObjectivesConfig) the active one from now on, taking
+    /// it out of the day's offer. An id that ObjectivesConfig doesn't hold is ignored.
     /// </summary>
     public void StartObjective(string id)
     {
         ObjectivesManagerState previousState = GetObjectivesState();
         ObjectiveData objective = ObjectivesConfig.objectDataList.Find(o => o.id == id);
+        if (objective == null)
+        {
+            return;
+        }
         _data.currentObjective = JsonUtility.FromJson<ObjectiveData>(JsonUtility.ToJson(objective));
+        _data.currentObjective.startTime = Singleton<TimeManager>.Instance.RealTime;
         _data.selectedNewObjectives.RemoveAll(o => o.id == id);
         _data.selectedNewObjectivesCount++;
         SaveAndAnnounce(previousState);
@@ -88,12 +93,12 @@ public class ObjectivesManager : Singleton<ObjectivesManager>
     }
 
     /// <summary>
-    /// Lets a reached objective go and offers new objectives on a new day.
+    /// Lets a reached or expired objective go and offers new objectives on a new day.
     /// </summary>
     private void Refresh()
     {
         ObjectivesManagerState previousState = GetObjectivesState();
-        if (_data.currentObjective != null && _data.currentObjective.currentAmount >= _data.currentObjective.targetAmount)
+        if (_data.currentObjective != null && (_data.currentObjective.currentAmount >= _data.currentObjective.targetAmount || IsExpired()))
         {
             _data.currentObjective = null;
         }
@@ -121,11 +126,25 @@ public class ObjectivesManager : Singleton<ObjectivesManager>
     }
 
     /// <summary>
-    /// Progress stops at the target, where the reward is paid once and the completion counted.
+    /// True once the active objective's duration has passed since it started.
+    /// </summary>
+    private bool IsExpired()
+    {
+        return Singleton<TimeManager>.Instance.RealTime >= _data.currentObjective.startTime + _data.currentObjective.duration;
+    }
+
+    /// <summary>
+    /// Progress stops at the target, where the reward is paid once and the completion counted. An
+    /// expired objective ends unrewarded.
     /// </summary>
     private void OnUpdateProgress(int amount)
     {
         ObjectiveData objective = _data.currentObjective;
+        if (IsExpired())
+        {
+            Refresh();
+            return;
+        }
         if (objective.currentAmount >= objective.targetAmount)
         {
             return;

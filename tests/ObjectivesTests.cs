@@ -10,14 +10,16 @@ public class ObjectivesTests : SocialGameTest
 {
 	static ObjectiveData Objective => ObjectivesManager.Instance.GetActiveObjective();
 
-	/// <summary>Saves this objective as the active one, as an earlier run would have.</summary>
-	void SaveObjective(ObjectiveData objective)
+	/// <summary>Saves this objective as the active one, started that many seconds ago, as an earlier run would have.</summary>
+	void SaveObjective(ObjectiveData objective, int secondsAgo = 0)
 	{
+		objective.startTime = (int)System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() - secondsAgo;
 		Directory.CreateDirectory(DataPath);
 		PlayerPrefs.SetString("ObjectivesSaveData", JsonUtility.ToJson(new ObjectivesSaveData { currentObjective = objective }));
 	}
 
-	/// <summary>A user 29 all-ins into "go all-in 30 times" plays a match: the next all-in pays the reward, the pop-up tells it, and it is kept.</summary>
+	/// <summary>A user 29 all-ins into "go all-in 30 times" plays a match: the next all-in pays the reward, the pop-up tells it,
+	/// the completed pop-up plays back on the world map until claimed, and it is kept.</summary>
 	[Fact]
 	public void AllInObjective_APlayedMatchReachesTheReward()
 	{
@@ -51,17 +53,53 @@ public class ObjectivesTests : SocialGameTest
 		Assert.Equal(0f, Field<CanvasGroup>(popup, "m_MessageCG").alpha);
 		Assert.NotEqual(ObjectivesManagerState.IN_PROGRESS, ObjectivesManager.Instance.GetObjectivesState());
 		var completed = Field<ObjectiveCompletedMessage>(popup, "m_ObjectiveCompletedMessage");
-		completed.gameObject.SetActive(true);
-		EngineLoop.Run(2);
-		Assert.Equal((Text("COMPLETED"), Text("CLAIM_NOW"), 1f), (Field<Text>(completed, "m_CompletedText").text, Field<Text>(completed, "m_ClaimText").text, Field<CanvasGroup>(completed, "m_MessageCG").alpha));
+		Assert.False(completed.gameObject.activeInHierarchy);
 
 		chips = PlayerManager.Instance.UserChips;
 		Input.PressKey(KeyCode.E);
-		EngineLoop.Run(10);
+		for (int i = 0; i < 2000 && !WorldManager.Instance; i++)
+			EngineLoop.Frame();
+		EngineLoop.Run(2);
+		Assert.Equal((Text("COMPLETED"), Text("CLAIM_NOW"), 1f), (Field<Text>(completed, "m_CompletedText").text, Field<Text>(completed, "m_ClaimText").text, Field<CanvasGroup>(completed, "m_MessageCG").alpha));
+		completed.GetComponentInChildren<Button>().onClick.Invoke();
+		Assert.Equal(0f, Field<CanvasGroup>(completed, "m_MessageCG").alpha);
 		Relaunch();
 		Assert.Equal(chips, PlayerManager.Instance.UserChips);
 		Assert.Equal(1, Statistics.Instance.data.objectivesCompleted);
 		Assert.Null(Objective);
+	}
+
+	/// <summary>An objective started in an earlier run ends unrewarded once its hour has passed; an unknown id changes nothing.</summary>
+	[Fact]
+	public void Objective_ExpiresAfterItsDuration_AndUnknownIdsAreIgnored()
+	{
+		SaveObjective(JsonUtility.FromJson<ObjectiveData>(JsonUtility.ToJson(ObjectivesConfig.objectDataList.Find(o => o.id == "5"))), 3570);
+		Launch();
+		MatchManager.Instance.CurrentSpot = WorldManager.Instance.GetSpot("MIAMI");
+		GameEvents.OnUserAllin();
+		ObjectivesManager.Instance.StartObjective("99");
+		Assert.Equal(("5", 1), (Objective.id, Objective.currentAmount));
+		EngineLoop.Run(15);
+		GameEvents.OnUserAllin();
+		Assert.Null(Objective);
+	}
+
+	/// <summary>A status symbol is bought only with enough chips: it pays, counts for BUY_STATUS_SYMBOL and shows owned in the profile after a restart.</summary>
+	[Fact]
+	public void StatusSymbol_BoughtWithEnoughChips_CountsAndIsKept()
+	{
+		Launch();
+		ObjectivesManager.Instance.StartObjective("9");
+		Commands.Run("call StatusSymbolManager.Buy car_1");
+		Assert.Equal((20000L, 0), (PlayerManager.Instance.UserChips, Objective.currentAmount));
+		PlayerManager.Instance.UserChips = 150000;
+		Commands.Run("call StatusSymbolManager.Buy car_1");
+		Assert.Equal((50000L, 1), (PlayerManager.Instance.UserChips, Objective.currentAmount));
+
+		Relaunch();
+		MenuManager.Instance.transform.Find("SocialMenu").GetComponent<BaseMenu>().Show();
+		Transform strip = UnityEngine.Object.FindObjectOfType<ProfileMenuStatusSymbols>().statusSymbolContainer;
+		Assert.Equal((1f, 60f / 255f), (strip.Find("car_1").GetComponent<Image>().color.a, strip.Find("car_2").GetComponent<Image>().color.a));
 	}
 
 	/// <summary>All-ins and winning hands don't count at a daily-challenge spot.</summary>
@@ -101,7 +139,7 @@ public class ObjectivesTests : SocialGameTest
 	[InlineData(1, KeyCode.D, 0)]
 	public void InARowObjective_StartsOverAfterAMatchWithoutTrophy(int bestPlace, KeyCode end, int expected)
 	{
-		SaveObjective(new ObjectiveData { id = "row", objectiveType = ObjectiveType.WIN_TROPHIES_IN_ROW, targetAmount = 3, currentAmount = 2, rewardAmount = 1000 });
+		SaveObjective(new ObjectiveData { id = "row", objectiveType = ObjectiveType.WIN_TROPHIES_IN_ROW, targetAmount = 3, currentAmount = 2, rewardAmount = 1000, duration = 3600 });
 		PlayerPrefs.SetString("Spot_MIAMI", "{\"finishedAtPosition\":" + bestPlace + "}");
 		Launch();
 		PlayMatch("MIAMI", end);
