@@ -3,16 +3,29 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The yes/no popup for the decision that the caller passes, Show(DecisionMenuType); it shows the
-/// decision's name. Its buttons call Hide.
+/// decision's text. Yes on RESET_PROGRESS resets the player's progress; No only hides.
 /// </summary>
 public class DecisionMenu : BaseMenu
 {
 	public Text titleText;
 
+	private DecisionMenuType _type;
+
 	public override void Show(params object[] args)
 	{
 		base.Show(args);
-		titleText.text = args[0].ToString();
+		_type = (DecisionMenuType)args[0];
+		titleText.text = LanguageManager.GetText(_type.ToString());
+	}
+
+	public void OnClickYes()
+	{
+		if (_type == DecisionMenuType.RESET_PROGRESS)
+		{
+			PlayerManager.Instance.Reset();
+			PlayerManager.Instance.SetDefaultAvatar();
+		}
+		Hide();
 	}
 }
 

@@ -35,6 +35,7 @@ public class PlayerManager : MonoBehaviour
 		{
 			_instance = this;
 			Init();
+			HandleListeners(true);
 			DontDestroyOnLoad(gameObject);
 		}
 		else
@@ -84,13 +85,18 @@ public class PlayerManager : MonoBehaviour
 
 	void OnDestroy()
 	{
-		
+		HandleListeners(false);
 	}
 
 	private void HandleListeners(bool add)
 	{
 		if(add)
 		{
+			SceneManager.sceneLoaded += OnSceneLoaded;
+		}
+		else
+		{
+			SceneManager.sceneLoaded -= OnSceneLoaded;
 		}
 	}
 

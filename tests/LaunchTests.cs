@@ -14,28 +14,16 @@ public class LaunchTests : GameTest
 	{
 	}
 
-	[Fact]
-	public void TheStartScreenLeadsToTheWorldAndTheOverlayCloses()
-	{
-		Launch();
-
-		Assert.Equal(SceneNames.WORLD_SCENE, SceneManager.GetActiveScene().name);
-		Assert.Equal(SceneNames.START_SCENE, SceneLoader.Instance.PreviousSceneName);
-		Assert.False(SceneLoader.Instance.blackBackground.gameObject.activeSelf);
-		Assert.False(NotificationManager.Instance.IsLocked);
-		Assert.Equal(1, PlayerPrefs.GetInt("IntroAnimationDone"));
-	}
-
 	/// <summary>
-	/// What the black overlay holds when the world starts to load: the intro text on the first
-	/// start, a bare fade when the server asks for the short intro, the loading label and a tip once
-	/// the intro was seen (whatever the server says).
+	/// The start screen leads to the world and the overlay closes. What the black overlay holds when
+	/// the world starts to load: the intro text on the first start, a bare fade when the server asks
+	/// for the short intro, the loading label and a tip once the intro was seen (whatever the server says).
 	/// </summary>
 	[Theory]
 	[InlineData(false, false)]
 	[InlineData(false, true)]
 	[InlineData(true, true)]
-	public void TheIntroPlaysUntilItWasSeen(bool introSeen, bool shortIntro)
+	public void TheStartScreenLeadsToTheWorld_WithTheIntroUntilItWasSeen(bool introSeen, bool shortIntro)
 	{
 		if (shortIntro)
 			Settings("GAME_SERVER_SETTINGS", "{\"abTests\": {\"shortIntro\": 1}}");
@@ -69,8 +57,10 @@ public class LaunchTests : GameTest
 		Assert.Equal(introSeen, loading);
 		Assert.Equal(introSeen, tip);
 		Assert.Equal(SceneNames.WORLD_SCENE, SceneManager.GetActiveScene().name);
+		Assert.Equal(SceneNames.START_SCENE, SceneLoader.Instance.PreviousSceneName);
 		Assert.False(SceneLoader.Instance.blackBackground.gameObject.activeSelf);
 		Assert.False(NotificationManager.Instance.IsLocked);
+		Assert.Equal(1, PlayerPrefs.GetInt("IntroAnimationDone"));
 	}
 
 	/// <summary>TIP_9 (invite friends) only until the refer key is saved, TIP_10/11 (make friends) only without friends.</summary>

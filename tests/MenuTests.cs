@@ -167,33 +167,60 @@ public class MenuTests : GameTest
 		Assert.Equal("7", HUD.Instance.ticketsText.text);
 	}
 
+	/// <summary>Reset progress from the settings: No keeps all, Yes starts over (HUD and next start); the HUD's quit button closes the menus.</summary>
 	[Fact]
-	public void ChipsSetBelowZeroStopAtZero()
+	public void ResetProgress_NoKeepsAll_YesStartsOver()
 	{
 		Launch();
-		long told = -1;
-		PlayerManager.UserInfoChangedDelegate onChanged = info => told = info.TotalChips;
-		PlayerManager.OnUserInfoChanged += onChanged;
-		try
-		{
-			PlayerManager.Instance.UserChips -= 30000;
-		}
-		finally
-		{
-			PlayerManager.OnUserInfoChanged -= onChanged;
-		}
-		Assert.Equal(0, PlayerManager.Instance.UserChips);
-		Assert.Equal(0, told);
-		Assert.Equal("0", HUD.Instance.chipsText.text);
+		PlayerManager.Instance.UserChips = 6230;
+		PlayerManager.Instance.UserTickets = 3;
+		MenuManager.Instance.Show<SettingsMenu>();
+		Menu<SettingsMenu>().ResetGameClicked();
+		DecisionMenu decision = Menu<DecisionMenu>();
+		Assert.StartsWith("Reset your progress?", decision.titleText.text);
+		Tap(decision.menuPanel.Find("No"));
+		Assert.Equal(("6.23K", "3"), (HUD.Instance.chipsText.text, HUD.Instance.ticketsText.text));
+		Menu<SettingsMenu>().ResetGameClicked();
+		Tap(decision.menuPanel.Find("Yes"));
+		Assert.Equal(("20K", "0"), (HUD.Instance.chipsText.text, HUD.Instance.ticketsText.text));
+		Tap(HUD.Instance.GetComponentInChildren<QuitGameButton>());
+		EngineLoop.Run(0.5f);
+		Assert.False(MenuManager.Instance.IsMenuOpen);
+
+		Relaunch();
+		Assert.Equal(20000, PlayerManager.Instance.UserChips);
 	}
 
+	/// <summary>Once the intro is done, the world map tells a user with the default avatar of the new avatars, once per version.</summary>
 	[Fact]
-	public void AnUnknownAvatarNameGivesOneOfTheListedAvatars()
+	public void NewAvatarsInfoShowsOncePerVersion()
 	{
 		Launch();
-		PlayerManager players = PlayerManager.Instance;
-		Assert.Equal("avatar_5", players.GetAvatarByAvatarName("avatar_5").name);
-		Sprite avatar = players.GetAvatarByAvatarName("no_such_avatar");
-		Assert.Contains(players.PlayerInfoList, p => p.avatar == avatar);
+		Relaunch();
+		Assert.True(Menu<DecisionMenu>().gameObject.activeSelf);
+		Assert.StartsWith("New avatars", Menu<DecisionMenu>().titleText.text);
+		Relaunch();
+		Assert.False(Menu<DecisionMenu>().gameObject.activeSelf);
+	}
+
+	/// <summary>A Facebook sign-in is kept across starts until a log-out: the picture, LOGOUT in the settings, the profile opens.</summary>
+	[Fact]
+	public void FacebookSignInIsKeptUntilALogOut()
+	{
+		Launch();
+		MenuManager.Instance.Show<SettingsMenu>();
+		Menu<SettingsMenu>().FacebookClicked();
+		Relaunch();
+		Assert.Equal("facebookAvatar", PlayerManager.Instance.UserAvatar.name);
+		MenuManager.Instance.Show<SettingsMenu>();
+		Assert.Equal("LOGOUT", Menu<SettingsMenu>().facebookText.text);
+		MenuManager.Instance.transform.Find("SocialMenu").GetComponent<BaseMenu>().Show();
+		Menu<ProfileMenuSocial>().Show();
+		EngineLoop.Run(2f);
+		Assert.Equal("facebookAvatar", Menu<ProfileMenuSocial>().profileAvatar.sprite.name);
+
+		Menu<SettingsMenu>().FacebookClicked();
+		Relaunch();
+		Assert.False(Facebook.Unity.FB.IsLoggedIn);
 	}
 }

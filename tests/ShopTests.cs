@@ -309,7 +309,8 @@ public class ShopTests : GameTest
 	public void RedeemButtonOpensTheCouponMenu()
 	{
 		Launch();
-		Scenes.Add<RedeemButton>("RedeemButton").Clicked();
+		MenuManager.Instance.Show<SettingsMenu>();
+		Menu<SettingsMenu>().GetComponentInChildren<RedeemButton>().GetComponent<Button>().onClick.Invoke();
 		CouponMenu coupon = Menu<CouponMenu>();
 		Assert.True(coupon.gameObject.activeSelf);
 		Assert.Equal("Redeem code", coupon.titleText.text);

@@ -1,5 +1,6 @@
-// Stands in for the Facebook SDK for Unity (Facebook.Unity): sign-in succeeds as a local test user, and the Graph API answers "me", "me/picture" and "me/photos" from that user and kept state.
+// Stands in for the Facebook SDK for Unity (Facebook.Unity): sign-in succeeds as a local test user and is kept across starts until a log-out, and the Graph API answers "me", "me/picture" and "me/photos" from that user and kept state.
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 
@@ -44,8 +45,10 @@ namespace Facebook.Unity
 
 	public class AccessToken
 	{
-		/// <summary>The signed-in user's token, null while signed out.</summary>
-		public static AccessToken CurrentAccessToken { get; internal set; }
+		/// <summary>The signed-in user's token, null while signed out: kept as the SDK keeps it, in a file under
+		/// persistentDataPath (the granted permissions, one a line) until a log-out.</summary>
+		public static AccessToken CurrentAccessToken =>
+			File.Exists(FB.TokenFile) ? new AccessToken { UserId = FB.TestUserId, Permissions = File.ReadAllLines(FB.TokenFile) } : null;
 		public string UserId { get; internal set; }
 		public IEnumerable<string> Permissions { get; internal set; }
 	}
@@ -56,9 +59,9 @@ namespace Facebook.Unity
 		public static string TestUserId = "100000000000001", TestUserName = "Local Test User";
 		/// <summary>The photos posted to "me/photos": their ids and the forms sent.</summary>
 		public static readonly List<(string id, WWWForm form)> Photos = new List<(string, WWWForm)>();
-		static readonly List<string> s_Granted = new List<string>();
+		internal static string TokenFile => Path.Combine(Application.persistentDataPath, "facebook-token");
 
-		static FB() => EngineLoop.AddResetHandler(() => { LogOut(); Photos.Clear(); });
+		static FB() => EngineLoop.AddResetHandler(() => Photos.Clear());
 
 		public static bool IsLoggedIn => AccessToken.CurrentAccessToken != null;
 
@@ -69,21 +72,16 @@ namespace Facebook.Unity
 		public static void LogInWithPublishPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null) =>
 			LogIn(permissions, callback);
 
-		/// <summary>The test user grants what is asked and keeps what was granted before; each sign-in makes a new token.</summary>
+		/// <summary>The test user grants what is asked and keeps what was granted before.</summary>
 		static void LogIn(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
 		{
-			foreach (var p in new[] { "public_profile" }.Concat(permissions ?? Enumerable.Empty<string>()))
-				if (!s_Granted.Contains(p)) s_Granted.Add(p);
-			AccessToken.CurrentAccessToken = new AccessToken { UserId = TestUserId, Permissions = s_Granted.ToList() };
-			Debug.Log("FB: logged in as " + TestUserName + " (" + string.Join(",", s_Granted) + ")");
-			callback?.Invoke(new Result(new Dictionary<string, object> { ["user_id"] = TestUserId, ["granted_permissions"] = string.Join(",", s_Granted) }));
+			var granted = (AccessToken.CurrentAccessToken?.Permissions ?? new string[0]).Union(new[] { "public_profile" }.Concat(permissions ?? Enumerable.Empty<string>())).ToList();
+			File.WriteAllLines(TokenFile, granted);
+			Debug.Log("FB: logged in as " + TestUserName + " (" + string.Join(",", granted) + ")");
+			callback?.Invoke(new Result(new Dictionary<string, object> { ["user_id"] = TestUserId, ["granted_permissions"] = string.Join(",", granted) }));
 		}
 
-		public static void LogOut()
-		{
-			AccessToken.CurrentAccessToken = null;
-			s_Granted.Clear();
-		}
+		public static void LogOut() => File.Delete(TokenFile);
 
 		/// <summary>
 		/// The Graph API: GET "me" gives the user's id and name, GET "me/picture" the user's picture (a square of a
