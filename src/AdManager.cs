@@ -4,7 +4,7 @@ using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Ads: an interstitial through the ad network each time a poker match is entered, until the
-/// player buys the remove-ads offer (kept under "AdsRemoved").
+/// player pays for any purchase (kept under "AdsRemoved").
 /// </summary>
 public class AdManager : Singleton<AdManager>
 {
@@ -51,7 +51,6 @@ public class AdManager : Singleton<AdManager>
 
 	void OnShopProductBought(ShopProduct shopProduct)
 	{
-		if (shopProduct.type == OfferType.REMOVE_ADS.ToString())
-			SaveAndLoadProxy.Instance.SaveInt(SAVE_KEY_ADS_REMOVED, 1);
+		SaveAndLoadProxy.Instance.SaveInt(SAVE_KEY_ADS_REMOVED, 1);
 	}
 }

@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// The world map's intro: it plays on the first visit to the world scene and ends when the loading
-/// overlay has faded out; then IntroAnimationDone is saved and MapEvents.OnIntroCompleted raised.
+/// overlay has faded out; then IntroAnimationDone is saved and MapEvents.OnIntroCompleted and
+/// GameEvents.OnClusterAnimationCompleted raised.
 /// </summary>
 public class ClusterAnimationManager : MonoBehaviour
 {
@@ -36,5 +37,7 @@ public class ClusterAnimationManager : MonoBehaviour
 		SaveAndLoadProxy.Instance.SaveInt("IntroAnimationDone", 1);
 		if (MapEvents.OnIntroCompleted != null)
 			MapEvents.OnIntroCompleted();
+		if (GameEvents.OnClusterAnimationCompleted != null)
+			GameEvents.OnClusterAnimationCompleted();
 	}
 }

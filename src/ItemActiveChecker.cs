@@ -43,6 +43,13 @@ public class ItemActiveChecker : MonoBehaviour
         OfferManager.OnOfferActivated += OnOfferActivated;
         TimeManager.OnTimeValueUpdated += OnTimeValueUpdated;
         ShopManager.OnShopProductBought += OnShopProductBought;
+
+        // The badge is built with each scene, after the saved offers and the discount were
+        // announced, so it takes those still running from their managers.
+        foreach (OfferData offerData in OfferManager.Instance.Data.activeOffers)
+            OnFoundActivatedOffers(offerData);
+        if (ScheduledDiscountManager.Instance.GetDiscountActiveTimer > 0)
+            IsActive = true;
     }
     void OnDestroy()
     {

@@ -14,8 +14,9 @@ public class ShopProductList
 /// <summary>
 /// The shop's products (Resources/ShopProducts) and their purchase through the app store. A paid
 /// purchase gives its chips and tickets and raises OnShopProductBought; an unpaid one gives
-/// nothing. The remote setting SHOP_INCREASE_PERCENTAGE adds to every product's chips and tickets;
-/// a new value is announced once through OnShopUpdated when the world is entered.
+/// nothing. The remote setting SHOP_INCREASE_PERCENTAGE adds to every product's chips and tickets,
+/// and so does a running scheduled discount's percentage, until it ends; a new remote value is
+/// announced once through OnShopUpdated when the world is entered.
 /// </summary>
 public class ShopManager : Singleton<ShopManager>
 {
@@ -28,6 +29,7 @@ public class ShopManager : Singleton<ShopManager>
 
 	List<ShopProduct> _products;
 	int _increasePercentage;
+	int _discountPercentage;
 
 	void Awake()
 	{
@@ -51,8 +53,8 @@ public class ShopManager : Singleton<ShopManager>
 		foreach (ShopProduct product in _products)
 		{
 			product.currencyType = (product.tickets > 0) ? ShopProductCurrencyType.TICKET : ShopProductCurrencyType.CHIPS;
-			product.chips = product.chips * (100 + _increasePercentage) / 100;
-			product.tickets = product.tickets * (100 + _increasePercentage) / 100;
+			product.chips = product.chips * (100 + _increasePercentage + _discountPercentage) / 100;
+			product.tickets = product.tickets * (100 + _increasePercentage + _discountPercentage) / 100;
 			Store.AddProduct(product.id, product.price);
 		}
 	}
@@ -82,6 +84,13 @@ public class ShopManager : Singleton<ShopManager>
 	/// </summary>
 	public List<ShopProduct> GetProductList(int count, ShopProductCurrencyType currencyType)
 	{
+		// A scheduled discount that started or ended since the last load changes the products.
+		int discountPercentage = ScheduledDiscountManager.Instance.GetDiscountActiveTimer > 0 ? ScheduledDiscountManager.Instance.GetDiscountPercentage : 0;
+		if (discountPercentage != _discountPercentage)
+		{
+			_discountPercentage = discountPercentage;
+			LoadProducts();
+		}
 		if (_products == null)
 			return null;
 
