@@ -151,7 +151,7 @@ public static class Commands
 		property.SetValue(isStatic ? null : Live(type, objectName), Parse(value, property.PropertyType));
 	}
 
-	/// <summary>What the screen would show: the active objects with their path, and each text, alpha and position set.</summary>
+	/// <summary>What the screen would show: the active objects with their path, and each text, alpha, colour and position set.</summary>
 	public static string Show()
 	{
 		var sb = new StringBuilder();
@@ -170,6 +170,7 @@ public static class Commands
 			if (!string.IsNullOrEmpty(text)) parts.Add($"text \"{text}\"");
 			float alpha = c is CanvasGroup group ? group.alpha : c is UnityEngine.UI.Graphic graphic ? graphic.color.a : 1f;
 			if (alpha < 1f) parts.Add("alpha " + alpha.ToString("0.##", CultureInfo.InvariantCulture));
+			if (c is UnityEngine.UI.Graphic g && (g.color.r, g.color.g, g.color.b) != (1f, 1f, 1f)) parts.Add("colour #" + ColorUtility.ToHtmlStringRGB(g.color));
 			if (c is UnityEngine.UI.Toggle toggle) parts.Add("on " + toggle.isOn);
 		}
 		if (t.localPosition != Vector3.zero) parts.Add("at " + t.localPosition);

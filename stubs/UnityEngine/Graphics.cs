@@ -232,7 +232,8 @@ namespace UnityEngine
 		public override string ToString() => $"{width} x {height} @ {refreshRate}Hz";
 	}
 
-	/// <summary>Screen values; all settable by the host and tests.</summary>
+	/// <summary>Screen values; all settable by the host and tests. At start (and each reset) env GAME_SCREEN sets the size and,
+	/// after it, the safe area: "2436x1125" or "2436x1125 132,63,2172,1062" (x, y, width, height).</summary>
 	public static class Screen
 	{
 		static Rect? s_SafeArea;
@@ -248,6 +249,10 @@ namespace UnityEngine
 		internal static void Reset()
 		{
 			width = 1920; height = 1080; fullScreen = true; s_SafeArea = null;
+			float[] v = (Environment.GetEnvironmentVariable("GAME_SCREEN") ?? "").Split(new[] { 'x', ' ', ',' }, StringSplitOptions.RemoveEmptyEntries)
+				.Select(n => float.Parse(n, CultureInfo.InvariantCulture)).ToArray();
+			if (v.Length >= 2) { width = (int)v[0]; height = (int)v[1]; }
+			if (v.Length >= 6) s_SafeArea = new Rect(v[2], v[3], v[4], v[5]);
 			resolutions = new[] { new Resolution { width = 1280, height = 720, refreshRate = 60 }, new Resolution { width = 1920, height = 1080, refreshRate = 60 } };
 		}
 	}

@@ -23,6 +23,7 @@ namespace IxdeTo.PokerWorld.Slots.AutoSpin
         public void SetValue(int value)
         {
             this.value = value;
+            name = value.ToString();
             m_Text.text = value.ToString();
         }
 
