@@ -19,6 +19,7 @@ public abstract class GameTest : IDisposable
 		Environment.SetEnvironmentVariable("GAME_DATA_PATH", DataPath);
 		Environment.SetEnvironmentVariable("GAME_REMOTE_SETTINGS", null);
 		Environment.SetEnvironmentVariable("GAME_SERVER_SETTINGS", null);
+		Environment.SetEnvironmentVariable("GAME_SCREEN", null);
 		EngineLoop.Reset();
 		DropStaleHandlers(true);
 		Scenes.Register();

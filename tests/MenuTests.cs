@@ -21,6 +21,7 @@ public class MenuTests : GameTest
 	[Fact]
 	public void MenusOpenHideByNameAndCloseOnEscape()
 	{
+		PlayerPrefs.SetInt("IntroAnimationDone", 1);
 		Launch();
 		MenuManager.Instance.Show<MessageMenu>("UPLOADED", "Your picture is online.");
 		MessageMenu message = Menu<MessageMenu>();

@@ -65,10 +65,10 @@ public class ShopTests : GameTest
 			EngineLoop.Run(0.5f);
 	}
 
-	/// <summary>Leaves the table last (the game's E key) and waits in the world.</summary>
-	static void LeaveMatch()
+	/// <summary>Ends the match (the game's E key leaves it last, F wins it) and waits in the world.</summary>
+	static void LeaveMatch(KeyCode key = KeyCode.E)
 	{
-		Input.PressKey(KeyCode.E);
+		Input.PressKey(key);
 		for (int i = 0; i < 30 && SceneManager.GetActiveScene().name != SceneNames.WORLD_SCENE; i++)
 			EngineLoop.Run(1f);
 		EngineLoop.Run(3f);
@@ -93,7 +93,8 @@ public class ShopTests : GameTest
 	public void ShopListsProductsSwitchesTabsAndSellsOnlyWhenPaid()
 	{
 		Launch();
-		OfferManager.Instance.ActivateOffer(Offer("DOUBLE", 3600), false);
+		// The end of the map's first animation brings the cluster pack.
+		Assert.Equal(new[] { "CLUSTER_1_START_CLUSTER_PACK" }, ActiveOffers());
 		List<string> log = new List<string>();
 		Debug.Output = log.Add;
 		MenuManager.Instance.Show<ShopMenu>(ShopMenu.ShopTab.CHIPS, "hudChip");
@@ -142,6 +143,7 @@ public class ShopTests : GameTest
 	[Fact]
 	public void RunningOutOfChipsBringsAnOfferUntilItIsBought()
 	{
+		PlayerPrefs.SetInt("IntroAnimationDone", 1);
 		Launch();
 		PlayerManager.Instance.UserChips = 600;
 		EnterMatch();
@@ -173,6 +175,7 @@ public class ShopTests : GameTest
 	[Fact]
 	public void AdsBringTheRemoveAdsOfferAndTheShopButtonTellsOfIt()
 	{
+		PlayerPrefs.SetInt("IntroAnimationDone", 1);
 		Settings(REMOTE, "{\"SHOP_INCREASE_PERCENTAGE\":20,\"REMOVE_ADS\":{\"minShopProductIndex\":2,\"increasePercentage\":50,\"intervalShowAds\":3}}");
 		Launch();
 		ShopButtonMessage bubble = Object.FindObjectOfType<ShopButton>().shopButtonMessage;
@@ -185,14 +188,10 @@ public class ShopTests : GameTest
 		Assert.Equal("12K", shop.holderChipsProducts.GetComponentsInChildren<ShopProductUI>().Last().amountText.text);
 		shop.Hide();
 
-		// The world's shop button is not in the poker scene, where ads and deals come; one is placed there.
+		// The table's shop button: its bubble waits for the next deal after the ad.
 		UnityEngine.Random.InitState(9);
 		EnterMatch();
-		ShopButton button = Scenes.Add<ShopButton>("ShopButton");
-		ShopButtonMessage pokerBubble = button.shopButtonMessage = Scenes.Add<ShopButtonMessage>("Bubble", button.transform, false);
-		Scenes.Set(pokerBubble, "_titleText", Scenes.Add<Text>("Title", pokerBubble.transform));
-		Scenes.Set(pokerBubble, "_messageText", Scenes.Add<Text>("Message", pokerBubble.transform));
-		// The bubble waits for the next deal after the ad.
+		ShopButtonMessage pokerBubble = Object.FindObjectOfType<ShopButton>().shopButtonMessage;
 		for (int i = 0; i < 120 && !pokerBubble.gameObject.activeSelf; i++)
 			EngineLoop.Run(1f);
 		Assert.Equal(1, AdManager.Instance.InterstitialShownCount);
@@ -211,8 +210,10 @@ public class ShopTests : GameTest
 		Assert.True(shop.removeAdsText.gameObject.activeSelf);
 		Assert.Equal(-253f, shop.chipsRectTransform.anchoredPosition.y);
 		shop.Hide();
-		Store.PayNextPurchase("chips_3");
+		// Any paid purchase turns the ads off.
 		menu.OnClickBuy();
+		Assert.True(AdManager.Instance.AreAdsActivated);
+		Buy(ShopManager.Instance.GetProductList(1, ShopProductCurrencyType.TICKET)[0]);
 		Assert.False(AdManager.Instance.AreAdsActivated);
 		EnterMatch();
 		EngineLoop.Run(8f);
@@ -237,6 +238,19 @@ public class ShopTests : GameTest
 		ItemActiveChecker timer = Object.FindObjectOfType<ItemActiveChecker>();
 		Assert.True(timer.IsActive);
 		Assert.StartsWith("00:09:", Txt(timer, "TimerText"));
+		// The discount's 30% more in the shop until it ends.
+		MenuManager.Instance.Show<ShopMenu>(ShopMenu.ShopTab.CHIPS, "hud");
+		Assert.Equal("13K", Menu<ShopMenu>().holderChipsProducts.GetComponentsInChildren<ShopProductUI>().Last().amountText.text);
+
+		// The badge shows the offer after a restart and after a match.
+		Restart();
+		Assert.StartsWith("00:09:", Txt(Object.FindObjectOfType<ItemActiveChecker>(), "TimerText"));
+		EnterMatch();
+		LeaveMatch();
+		Assert.StartsWith("00:0", Txt(Object.FindObjectOfType<ItemActiveChecker>(), "TimerText"));
+		AdvanceClock(7200);
+		MenuManager.Instance.Show<ShopMenu>(ShopMenu.ShopTab.CHIPS, "hud");
+		Assert.Equal("10K", Menu<ShopMenu>().holderChipsProducts.GetComponentsInChildren<ShopProductUI>().Last().amountText.text);
 	}
 
 	[Fact]
@@ -258,41 +272,22 @@ public class ShopTests : GameTest
 	}
 
 	[Fact]
-	public void RewardsCountUpAndLayOutChipsTicketsAndReputation()
+	public void AMatchPrizeShowsOnTheMapAndReputationLinesGoOn()
 	{
 		Launch();
-		T Add<T>(string name, Component parent, bool active = true) where T : Component => Scenes.Add<T>(name, parent.transform, active);
-		UIRewards rewards = Scenes.Add<UIRewards>("Rewards");
-		UIChipReward chips = rewards.chipReward = Add<UIChipReward>("Chips", rewards);
-		chips.images = Add<ChipRewardImages>("Images", chips);
-		chips.value = Add<Text>("Value", chips);
-		UITicketReward tickets = rewards.ticketReward = Add<UITicketReward>("Tickets", rewards);
-		tickets.images = Add<TicketRewardImages>("Images", tickets);
-		for (int i = 0; i < 5; i++)
-			Add<Image>("Ticket" + i, tickets.images, false);
-		tickets.value = Add<Text>("Value", tickets);
-		UIReputationReward reputation = rewards.reputationReward = Add<UIReputationReward>("Reputation", rewards);
-		reputation.image = Add<Image>("Image", reputation);
-		reputation.textField = Add<Text>("Value", reputation);
-
-		rewards.Show(25000, 3, 40f);
-		EngineLoop.Run(0.5f);
-		Assert.Equal("25K", chips.value.text);
-		Assert.NotNull(chips.images.GetComponentInChildren<FicheStack>());
-		Assert.Equal("3 Tickets", tickets.value.text);
-		Assert.Equal(new[] { true, true, true, false, false }, tickets.images.GetComponentsInChildren<Image>(true).Select(i => i.gameObject.activeSelf));
-		Assert.Equal("40 Reputation", reputation.textField.text);
-		reputation.Hide(0.5f, true);
-		EngineLoop.Run(1.5f);
-		Assert.Equal("0 Reputation", reputation.textField.text);
-		Assert.Equal(0f, reputation.textField.color.a);
+		EnterMatch();
+		LeaveMatch(KeyCode.F);
+		UIRewards rewards = Object.FindObjectOfType<UIRewards>();
+		Assert.Equal("1,500", rewards.chipReward.value.text);
+		Assert.NotNull(rewards.chipReward.images.GetComponentInChildren<FicheStack>());
+		Assert.False(rewards.ticketReward.gameObject.activeSelf);
 
 		// Reputation lines go on from where the last one left off.
 		ReputationLine first = Scenes.Add<ReputationLine>("Line1"), second = Scenes.Add<ReputationLine>("Line2");
 		foreach (ReputationLine line in new[] { first, second })
 		{
 			line.gameObject.AddComponent<RectTransform>();
-			line.reputationText = Add<Text>("Text", line);
+			line.reputationText = Scenes.Add<Text>("Text", line.transform);
 		}
 		first.UpdateReputation(500, 120f, 1f);
 		EngineLoop.Run(1.5f);
@@ -320,6 +315,7 @@ public class ShopTests : GameTest
 	[Fact]
 	public void OfferComesOnceUnlessTheNonPayerWaitedADay()
 	{
+		PlayerPrefs.SetInt("IntroAnimationDone", 1);
 		Launch();
 		OfferManager offers = OfferManager.Instance;
 		offers.TryToActivateOffer(OfferType.OUT_OF_CHIPS);
@@ -376,6 +372,7 @@ public class ShopTests : GameTest
 	[Fact]
 	public void PaidPurchaseGivesAndRetiresOnlyTheOfferItMatches()
 	{
+		PlayerPrefs.SetInt("IntroAnimationDone", 1);
 		Launch();
 		OfferManager.Instance.ActivateOffer(Offer("DOUBLE", 3600), false);
 		OfferManager.Instance.ActivateOffer(Offer("HALF", 3600, 50), false);

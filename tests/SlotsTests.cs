@@ -37,11 +37,16 @@ public class SlotsTests : GameTest
 		RectTransform rect = (RectTransform)dropdown.transform;
 		AutoSpinDropdownItem[] items = dropdown.GetComponentsInChildren<AutoSpinDropdownItem>();
 		Assert.Equal(new[] { "100", "50", "25", "10" }, items.Select(i => i.GetComponentInChildren<Text>().text));
+		Assert.Equal(new[] { "100", "50", "25", "10" }, items.Select(i => i.name));
 		Assert.False(dropdown.IsOpen);
 		Assert.Equal(0f, rect.sizeDelta.y);
 
-		dropdown.Show(true);
-		EngineLoop.Run(0.6f);
+		// The menu's button opens it; its label bounces.
+		Button button = GameObject.Find("AutoSpinButton").GetComponent<Button>();
+		button.onClick.Invoke();
+		EngineLoop.Run(0.2f);
+		Assert.True(button.GetComponentInChildren<BouncyText>().transform.localScale.x < 0.9f);
+		EngineLoop.Run(0.4f);
 		Assert.True(dropdown.IsOpen);
 		Assert.True(rect.sizeDelta.y > 0f);
 

@@ -100,8 +100,12 @@ public class SocialTests : SocialGameTest
 		Assert.Equal(SceneNames.POKER_SCENE, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 		Input.PressKey(KeyCode.F);
 		EngineLoop.Run(15);
+		// The reward popup closes only through its button.
+		Input.PressKey(KeyCode.Escape);
+		EngineLoop.Frame();
 		menu = Active<ReferFriendMenu>();
 		Assert.Equal(Text("RF_INVITEE_REWARD_MESSAGE").Replace("{chipsAmount}", UITools.ShortFormatNumber(1000, true)), menu.messageText.text);
+		Assert.Null(menu.menuPanel.Find("Close"));
 		long chips = PlayerManager.Instance.UserChips;
 		menu.OnClickButton();
 		Assert.Equal(chips + 1000, PlayerManager.Instance.UserChips);
@@ -192,6 +196,9 @@ public class SocialTests : SocialGameTest
 	public void Screenshot_IsUploadedToFacebookOncePublishingIsAllowed()
 	{
 		Launch();
+		// At the table.
+		WorldManager.Instance.GetSpot("MIAMI").ClickedSpot();
+		EngineLoop.Run(5);
 		ScreenShotManager.Instance.ShowPopup("My table");
 		var menu = Active<ShareScreenShotMenu>();
 		Assert.Equal(Screen.width, Field<Image>(menu, "m_ImageToShare").sprite.texture.width);
