@@ -435,8 +435,8 @@ public class OfferManager : MonoBehaviour {
     }
 
     System.Collections.IEnumerator LoadDelay() {
-        // The two-second delay gives subscribers such as the shop timer time to register before
-        // the existing active offers are announced.
+        // The two-second delay gives subscribers time to register before the existing active
+        // offers are announced; the shop timer, built later with each scene, reads them itself.
         yield return new WaitForSeconds(2f);
 
         for (int i = 0; i < data.activeOffers.Count; i++) {
