@@ -21,7 +21,9 @@ public class MenuTests : GameTest
 	[Fact]
 	public void MenusOpenHideByNameAndCloseOnEscape()
 	{
+		PlayerPrefs.SetInt("IntroAnimationDone", 1);
 		Launch();
+		MenuManager.Instance.Hide("DecisionMenu"); // the new-avatars info, shown once the intro is done
 		MenuManager.Instance.Show<MessageMenu>("UPLOADED", "Your picture is online.");
 		MessageMenu message = Menu<MessageMenu>();
 		Assert.True(message.gameObject.activeSelf);
