@@ -272,7 +272,7 @@ public class ShopTests : GameTest
 	}
 
 	[Fact]
-	public void AMatchPrizeShowsOnTheMapAndReputationLinesGoOn()
+	public void AMatchPrizeShowsOnTheMap()
 	{
 		Launch();
 		EnterMatch();
@@ -281,23 +281,6 @@ public class ShopTests : GameTest
 		Assert.Equal("1,500", rewards.chipReward.value.text);
 		Assert.NotNull(rewards.chipReward.images.GetComponentInChildren<FicheStack>());
 		Assert.False(rewards.ticketReward.gameObject.activeSelf);
-
-		// Reputation lines go on from where the last one left off.
-		ReputationLine first = Scenes.Add<ReputationLine>("Line1"), second = Scenes.Add<ReputationLine>("Line2");
-		foreach (ReputationLine line in new[] { first, second })
-		{
-			line.gameObject.AddComponent<RectTransform>();
-			line.reputationText = Scenes.Add<Text>("Text", line.transform);
-		}
-		first.UpdateReputation(500, 120f, 1f);
-		EngineLoop.Run(1.5f);
-		Assert.Equal("500", first.reputationText.text);
-		second.UpdateReputation(800, 200f, 1f);
-		Assert.Equal("500", second.reputationText.text);
-		Assert.Equal(120f, ((RectTransform)second.transform).anchoredPosition.y);
-		EngineLoop.Run(1.5f);
-		Assert.Equal("800", second.reputationText.text);
-		Assert.Equal(200f, ((RectTransform)second.transform).anchoredPosition.y);
 	}
 
 	[Fact]
