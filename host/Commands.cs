@@ -89,7 +89,22 @@ public static class Commands
 			.OrderBy(m => Math.Abs(m.GetParameters().Length - args.Length)).FirstOrDefault()
 			?? throw new ArgumentException("no method " + target);
 		if (generic.Length > 0) method = method.MakeGenericMethod(generic);
-		return method.Invoke(method.IsStatic ? null : Live(type, objectName), Convert(args, method.GetParameters()));
+		object live = method.IsStatic ? null : Live(type, objectName);
+		if (HiddenTap(live, method))
+		{
+			Console.WriteLine("not shown: " + ((Component)live).name);
+			return null;
+		}
+		return method.Invoke(live, Convert(args, method.GetParameters()));
+	}
+
+	/// <summary>A tap on a button that is not shown does nothing, as in Unity: the method is the onClick of buttons, none shown.</summary>
+	static bool HiddenTap(object live, MethodInfo method)
+	{
+		FieldInfo listeners = typeof(UnityEngine.Events.UnityEventBase<UnityEngine.Events.UnityAction>).GetField("m_Listeners", BindingFlags.Instance | BindingFlags.NonPublic);
+		var buttons = Resources.FindObjectsOfTypeAll<UnityEngine.UI.Button>()
+			.Where(b => ((List<UnityEngine.Events.UnityAction>)listeners.GetValue(b.onClick)).Any(a => a.Method == method && a.Target == live)).ToList();
+		return live is Component && buttons.Count > 0 && !buttons.Any(b => b.gameObject.activeInHierarchy);
 	}
 
 	static object[] Convert(string[] args, ParameterInfo[] ps)
@@ -171,6 +186,7 @@ public static class Commands
 			float alpha = c is CanvasGroup group ? group.alpha : c is UnityEngine.UI.Graphic graphic ? graphic.color.a : 1f;
 			if (alpha < 1f) parts.Add("alpha " + alpha.ToString("0.##", CultureInfo.InvariantCulture));
 			if (c is UnityEngine.UI.Toggle toggle) parts.Add("on " + toggle.isOn);
+			if (c is UnityEngine.UI.Slider slider) parts.Add("value " + slider.value.ToString("0.##", CultureInfo.InvariantCulture));
 		}
 		if (t.localPosition != Vector3.zero) parts.Add("at " + t.localPosition);
 		if (t is RectTransform rect && rect.sizeDelta != new Vector2(100, 100)) parts.Add("size " + rect.sizeDelta.x.ToString("0.#", CultureInfo.InvariantCulture) + "x" + rect.sizeDelta.y.ToString("0.#", CultureInfo.InvariantCulture));

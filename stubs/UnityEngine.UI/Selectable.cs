@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.UI.Selectable, Button, Toggle, InputField and Dropdown: controls that keep their values and raise their events when a value changes.
+// Stands in for UnityEngine.UI.Selectable, Button, Toggle, Slider, InputField and Dropdown: controls that keep their values and raise their events when a value changes.
 using System.Collections.Generic;
 using UnityEngine.Events;
 
@@ -25,6 +25,20 @@ namespace UnityEngine.UI
 		{
 			get => m_IsOn;
 			set { if (m_IsOn == value) return; m_IsOn = value; onValueChanged.Invoke(value); }
+		}
+	}
+
+	public class Slider : Selectable
+	{
+		float m_Value;
+
+		public UnityEvent<float> onValueChanged { get; set; } = new UnityEvent<float>();
+
+		/// <summary>Kept between 0 and 1; raises onValueChanged only when the value changes.</summary>
+		public float value
+		{
+			get => m_Value;
+			set { value = Mathf.Clamp01(value); if (m_Value == value) return; m_Value = value; onValueChanged.Invoke(value); }
 		}
 	}
 
