@@ -102,7 +102,6 @@ public abstract class PokerTest : GameTest
 		MatchManager.OnMatchPlayed += played;
 		try
 		{
-			BetButton button = Object.FindObjectOfType<BetButton>();
 			int turns = 0, seen = 0;
 			for (int frame = 0; frame < 500000 && result == null; frame++)
 			{
@@ -112,6 +111,7 @@ public abstract class PokerTest : GameTest
 				long? chips = bet(++turns, Turns[seen - 1]);
 				if (chips == null)
 					continue;
+				BetButton button = Object.FindObjectOfType<DecisionInterface>().betButton;
 				button.decisionInterface.chipBet = chips.Value;
 				button.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
 			}

@@ -1,14 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// Issue 7: the poker table's look, its animations and the result rows, called as the table would.
+/// Issues 7 and 15: the poker table's look, and its view of a played match (seat lights, flights,
+/// bet labels, the decision panel, the skip button, the ranking and the last hand's rows).
 /// </summary>
 public class TableTests : PokerTest
 {
@@ -59,116 +59,101 @@ public class TableTests : PokerTest
 		Assert.Equal(ranking, HUD.Instance.transform.Find("RankingButton").gameObject.activeSelf);
 	}
 
+	static bool Until(Func<bool> done)
+	{
+		for (int frame = 0; frame < 200000 && !done(); frame++)
+			EngineLoop.Frame();
+		return done();
+	}
+
 	[Fact]
-	public void SeatLightsForEightAndFiveSeats()
+	public void TableShowsAPlayedMatch()
 	{
 		Launch();
 		EnterSpot("MIAMI");
-		PokerSpotLights lights = Object.FindObjectOfType<PokerSpotLights>();
-		lights.Init(8);
-		Assert.Equal("Seats8", Shown(lights.transform));
-		Assert.Equal("", Shown(lights.seats8));
+		PokerTable table = Object.FindObjectOfType<PokerTable>();
+		Assert.True(Until(() => table.pokerTween.cards.Any(c => c.activeSelf)));   // the deal
+		PokerPlayerInfo user = UserTurn();
+		PokerGameData data = PokerController.Instance.GetPokerGameData();
+		Assert.Equal("Seats8", Shown(table.spotLights.transform));
+		Assert.Equal(user.SeatIndex.ToString(), Shown(table.spotLights.seats8));
+		Assert.Equal(string.Join(" ", data.Players.Where(p => p.RoundBet > 0).Select(p => "Bet" + p.SeatIndex)), Shown(table.bets8[0].transform.parent));
+		Assert.Equal("20", table.bets8[data.BigBlindIndex].bet.text);
+		Commands.Run("call RankingMenuButton.OnClick");
+		PokerRankingEntry[] entries = HUD.Instance.rankingPanel.GetComponentsInChildren<PokerRankingEntry>();
+		Assert.Equal("1 2 3 4 5 6", string.Join(" ", entries.Select(e => e.playerPosition.text)));
 
-		lights.ShowSpot(5);
-		Transform seat = lights.seats8.Find("5");
-		CanvasGroup group = seat.GetComponent<CanvasGroup>();
-		EngineLoop.Run(0.1f);
-		Assert.Equal("5", Shown(lights.seats8));
-		Assert.InRange(group.alpha, 0.2f, 0.8f);
-		Assert.InRange(seat.localScale.x, 0.85f, 0.99f);
-		EngineLoop.Run(0.3f);
-		Assert.Equal(1f, group.alpha);
-		Assert.Equal(Vector3.one, seat.localScale);
-		lights.HideAllSpots(0.2f);
-		EngineLoop.Run(0.3f);
-		Assert.Equal(0f, group.alpha);
+		// The user goes all-in on each turn until a player busts: the chips fly to the pot.
+		PokerPlayerInfo busted = null;
+		PokerEventHandler.PokerRoomPlayerBustedEvent += p => busted = busted ?? p;
+		DecisionInterface panel = table.decisionInterface;
+		while (busted == null && Until(() => busted != null || panel.gameObject.activeSelf) && busted == null)
+		{
+			panel.raiseBar.value = 1;
+			Commands.Run(panel.betButton.gameObject.activeSelf ? "call BetButton.ButtonClicked" : "call DecisionInterface.CallClicked");
+			EngineLoop.Run(0.2f);
+			Assert.Contains(table.pokerTween.chips, c => c.activeSelf && c.transform.localPosition != Vector3.zero);
+			Assert.Equal("Allin", SoundManager.Instance.playedClips.Last());
+		}
 
-		lights.Init(6);
-		Assert.Equal("Seats5", Shown(lights.transform));
-	}
-
-	[Fact]
-	public void ChipAndCardFlightsWithTheirCallbacksAndSounds()
-	{
-		Launch();
-		PokerTween tween = Scenes.Tween(null);
-		List<string> sounds = SoundManager.Instance.playedClips;
-		List<object[]> done = new List<object[]>();
-
-		// An all-in of 1250: one chip of 1000, two of 100 and two of 25 fly to the pot.
-		tween.TweenChips(1250, Vector2.zero, new Vector2(100, 0), 0f, 0.5f, p => done.Add(p), "pot", 3, PokerAction.ALLIN);
-		EngineLoop.Run(0.26f);
-		RectTransform chip = tween.chips[0].GetComponent<RectTransform>();
-		Assert.InRange(chip.anchoredPosition.x, 40f, 60f);
-		Assert.Equal(5, chip.GetComponentsInChildren<Image>().Count(f => f.gameObject.activeSelf && f.transform != chip));
-		Assert.Equal("Allin", sounds.Last());
-		EngineLoop.Run(0.3f);
-		Assert.False(chip.gameObject.activeSelf);
-		Assert.Equal(new object[] { "pot", 3, PokerAction.ALLIN }, done.Single());
-
-		// A bet plays one of the bet sounds; two flights at once take two chips of the pool.
-		tween.TweenChips(20, Vector2.zero, Vector2.one, 0f, 0.5f);
-		tween.TweenChipsOverPath(300, new[] { Vector3.zero, new Vector3(50, 50, 0), new Vector3(100, 0, 0) }, 0f, 0.5f, p => done.Add(p), "path");
-		EngineLoop.Run(0.1f);
-		Assert.Contains(sounds.Last(), new[] { "Bet1", "Bet2" });
-		Assert.True(tween.chips.All(c => c.activeSelf));
-		EngineLoop.Run(1.5f);   // the path waits 0.75 s, flies, then shrinks away
-		Assert.Equal("path", done.Last().Single());
-		Assert.True(tween.chips.All(c => !c.activeSelf));
-
-		tween.TweenCard(Vector2.zero, new Vector2(0, 200), 0.2f, 0.3f, p => done.Add(p), "card");
-		EngineLoop.Run(0.35f);
-		Assert.InRange(tween.cards[0].GetComponent<RectTransform>().anchoredPosition.y, 60f, 140f);
-		EngineLoop.Run(0.3f);
-		Assert.Equal("card", done.Last().Single());
+		// Rows of the players who showed down; the busted player's entry fades to half.
+		EngineLoop.Run(0.4f);
+		List<PokerPlayerInfo> shown = Showdowns.Last().pots.SelectMany(p => p.EligiblePlayers).Distinct().ToList();
+		Assert.Equal(shown.Count, table.lastHandResults.Count(r => r.gameObject.activeSelf));
+		Assert.NotEqual("-", table.lastHandResults[0].transform.Find("chipsValueText").GetComponent<Text>().text);
+		PokerRankingEntry entry = HUD.Instance.rankingPanel.GetComponentsInChildren<PokerRankingEntry>().Last();
+		Assert.Equal(new[] { busted.IsHuman ? "<color=#499BDDFF>YOU</color>" : busted.Name, "Busted" }, new[] { entry.playerName.text, entry.playerStack.text });
+		Assert.Equal(0.5f, entry.canvasGroup.alpha);
 		NoExceptions();
 	}
 
+	static PokerPlayerInfo NextUserTurn()
+	{
+		int seen = Turns.Count;
+		Until(() => Turns.Count > seen && Turns.Last().PlayerId == User);
+		return Turns.Last();
+	}
+
 	[Fact]
-	public void LastHandRowsAndRankingEntriesForTheUserAndAFriend()
+	public void DecisionPanelOnlyOnTheUsersTurnWithBetsFromTheMinimumToTheStack()
 	{
 		Launch();
-		Sprite[] faces = Enumerable.Range(0, 52).Select(i => Scenes.Art("face" + i)).ToArray();
-		LastHandResult row = Scenes.Add<LastHandResult>("Row");
-		Scenes.Set(row, "_rankingSpot", 2);
-		foreach (string text in new[] { "_rankingSpotText", "_name", "_handRankingText", "_chipsValueText" })
-			Scenes.Set(row, text, Scenes.Add<Text>(text, row.transform));
-		Image avatar = Scenes.Add<Image>("Avatar", row.transform);
-		Scenes.Set(row, "_avatar", avatar);
-		LastHandCardImage[] cards = Enumerable.Range(0, 7).Select(i => Scenes.Add<LastHandCardImage>("Card" + i, row.transform)).ToArray();
-		foreach (LastHandCardImage card in cards)
-		{
-			Scenes.Set(card, "_image", card.gameObject.AddComponent<Image>());
-			Scenes.Set(card, "_cardFaces", faces);
-		}
-		Scenes.Set(row, "_handCards", cards.Take(2).ToArray());
-		Scenes.Set(row, "_winningCards", cards.Skip(2).ToArray());
-		string[] texts() => new[] { "_rankingSpotText", "_name", "_handRankingText", "_chipsValueText" }.Select(t => row.transform.Find(t).GetComponent<Text>().text).ToArray();
-		FriendManager.Instance.GetPlayerFriendsList.Add(new PlayerItem { displayName = "Ada", avatarString = Convert.ToBase64String(new Texture2D(3, 2).EncodeToPNG()) });
+		EnterSpot("MIAMI");
+		PokerTable table = Object.FindObjectOfType<PokerTable>();
+		DecisionInterface panel = table.decisionInterface;
+		List<PokerAction> sent = new List<PokerAction>();
+		PokerEventHandler.PokerDecisionEvent += (id, action, chips) => { if (id == User) sent.Add(action); };
+		Commands.Run("call BetButton.ButtonClicked");
+		PokerPlayerInfo user = UserTurn();
+		Assert.Empty(sent);
+		Assert.True(panel.gameObject.activeSelf);
+		Assert.Equal("RaiseText", Shown(panel.betButton.transform));
 
-		row.SetResultInfo(new LastHandResultData { playerID = 0, handCards = Cards("As Kd"), winningCards = Cards("As Ad Kd Kc 9h"), handValue = HandValue.TWO_PAIR, chipsWon = 12500 }, null);
-		Assert.Equal(new[] { "<color=#EDC362>2</color>", "<color=#EDC362>YOU</color>", "Two pair", "12.5K" }, texts());
-		Assert.Same(PlayerManager.Instance.UserAvatar, avatar.sprite);
-		Assert.Equal("face51 face24 face51 face25 face24", string.Join(" ", cards.Take(5).Select(c => c.GetComponent<Image>().sprite.name)));
+		// The raise bar's steps run from the least bet to the stack, which goes all-in.
+		long[] steps = Enumerable.Range(0, 11).Select(i => { panel.raiseBar.value = i / 10f; return panel.chipBet; }).ToArray();
+		Assert.Equal(PokerController.Instance.GetPokerGameData().MinimalBet, steps[0]);
+		Assert.Equal(steps.OrderBy(s => s), steps);
+		Assert.Equal(user.Stack, steps.Last());
+		Assert.Equal("AllInText", Shown(panel.betButton.transform));
 
-		row.SetResultInfo(new LastHandResultData { playerID = 5, playerName = "Ada", handCards = Cards("2c 3d"), winningCards = Cards("Ah Kd Qc 9s 7h"), handValue = HandValue.HIGH_CARD }, null);
-		Assert.Equal(new[] { "2", "Ada", "High card", "-" }, texts());
-		Assert.Equal(65, row.transform.Find("_chipsValueText").GetComponent<Text>().fontSize);
-		Assert.Equal(new Rect(0, 0, 3, 2), avatar.sprite.rect);   // the friend's picture
-
-		PokerRankingEntry entry = Scenes.Add<PokerRankingEntry>("Entry");
-		entry.playerName = Scenes.Add<Text>("Name", entry.transform);
-		entry.playerPosition = Scenes.Add<Text>("Position", entry.transform);
-		entry.playerStack = Scenes.Add<Text>("Stack", entry.transform);
-		entry.avatar = Scenes.Add<Image>("Avatar", entry.transform);
-		entry.playerHighlight = Scenes.Add<Image>("Highlight", entry.transform);
-		entry.SetEntry(new PokerPlayerInfo { PlayerId = 0, IsHuman = true, Stack = 15300 }, 1);
-		Assert.Equal(new[] { "<color=#499BDDFF>YOU</color>", "1", "15.3K" }, new[] { entry.playerName.text, entry.playerPosition.text, entry.playerStack.text });
-		Assert.True(entry.playerHighlight.gameObject.activeSelf);
-		typeof(PokerRankingEntry).GetMethod("SetInactive", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(entry, new object[] { new PokerPlayerInfo { PlayerId = 5, Name = "Ada" }, 4 });
-		Assert.Equal(new[] { "Ada", "4", "Busted" }, new[] { entry.playerName.text, entry.playerPosition.text, entry.playerStack.text });
-		Assert.False(entry.playerHighlight.gameObject.activeSelf);
-		Assert.Equal(new Rect(0, 0, 3, 2), entry.avatar.sprite.rect);
+		// A fold closes the panel: a tap then sends nothing. The skip button fades in and skips
+		// the rest of the hand, and comes again in a later hand.
+		Commands.Run("call DecisionInterface.FoldClicked");
+		Commands.Run("call BetButton.ButtonClicked");
+		Assert.Equal(new[] { PokerAction.FOLD }, sent);
+		Assert.False(panel.gameObject.activeSelf);
+		Commands.Run("call SkipButton.ButtonClicked");
+		Assert.True(table.skipButton.gameObject.activeSelf);   // still fading in
+		EngineLoop.Run(0.3f);
+		int round = PokerController.Instance.GetPokerGameData().RoundNumber;
+		Commands.Run("call SkipButton.ButtonClicked");
+		Assert.False(table.skipButton.gameObject.activeSelf);
+		EngineLoop.Run(1.6f);
+		Assert.Equal(round + 1, PokerController.Instance.GetPokerGameData().RoundNumber);
+		NextUserTurn();
+		Commands.Run("call DecisionInterface.FoldClicked");
+		EngineLoop.Run(0.3f);
+		Assert.Equal(1f, table.skipButton.GetComponent<CanvasGroup>().alpha);
 		NoExceptions();
 	}
 }
