@@ -106,15 +106,15 @@ public class ItemActiveChecker : MonoBehaviour
     {
         // Check if Offer has Expired
         m_ShortestTimePos = 0;
+        m_OfferIsShortest = false;
 
         // The loop runs backwards so that RemoveAt does not shift entries that are still to be
-        // visited. m_OfferIsShortest ends up decided by index 0, the last entry visited.
+        // visited. Any running offer that ends before the discount makes the offer the shortest.
         for (int i = m_ListWithOffers.Count - 1; i >= 0 ; i--)
         {
             if (m_ListWithOffers[i].expireTime <= TimeManager.Instance.RealTime)
             {
                 m_ListWithOffers.RemoveAt(i);
-                m_OfferIsShortest = false;
             }
             else if (ScheduledDiscountManager.Instance.GetDiscountActiveTimer > 0 && i < m_ListWithOffers.Count)
             {
@@ -123,10 +123,6 @@ public class ItemActiveChecker : MonoBehaviour
                 if (m_ListWithOffers[i].expireTime - TimeManager.Instance.RealTime < ScheduledDiscountManager.Instance.GetDiscountActiveTimer)
                 {
                     m_OfferIsShortest = true;
-                }
-                else
-                {
-                    m_OfferIsShortest = false;
                 }
             } 
             else

@@ -78,7 +78,7 @@ public class ShopTests : GameTest
 		Txt(menu.offerPanel.GetComponentsInChildren<OfferReward>(true).First(r => r.name == reward), "Text");
 
 	/// <summary>A scheduled item of RemoteSettings, open from..to hours from now (local time).</summary>
-	static string Scheduled(string type, int from, int to, string rest) =>
+	static string Scheduled(string type, int from, double to, string rest) =>
 		$"{{\"type\":\"{type}\",\"startTime\":\"{DateTime.Now.AddHours(from):s}\",\"endTime\":\"{DateTime.Now.AddHours(to):s}\",{rest}}}";
 
 	static string ScheduledOffer(string type, int from, int to, string id, string product = "", int minSegment = 0, int maxSegment = 9) =>
@@ -251,6 +251,24 @@ public class ShopTests : GameTest
 		AdvanceClock(7200);
 		MenuManager.Instance.Show<ShopMenu>(ShopMenu.ShopTab.CHIPS, "hud");
 		Assert.Equal("10K", Menu<ShopMenu>().holderChipsProducts.GetComponentsInChildren<ShopProductUI>().Last().amountText.text);
+	}
+
+	[Fact]
+	public void ShopTimerShowsAShorterOfferListedAfterALongerOne()
+	{
+		Launch();
+		// The cluster pack (an hour) is listed first, the scheduled offer (ten minutes) after it,
+		// and the discount ends between them.
+		Settings(REMOTE, "{\"SCHEDULED_SPRING\":" + ScheduledOffer("offer", -1, 1, "spring") + ",\"SCHEDULED_DISCOUNT\":" +
+			Scheduled("discount", -1, 0.5, "\"id\":\"d1\",\"imageUrl\":\"http://localhost:1/discount_\",\"percentage\":30") + "}");
+		Restart();
+		Assert.StartsWith("00:09:", Txt(Object.FindObjectOfType<ItemActiveChecker>(), "TimerText"));
+		AdvanceClock(600);
+		EngineLoop.Run(1f);
+		Assert.StartsWith("00:19:", Txt(Object.FindObjectOfType<ItemActiveChecker>(), "TimerText"));
+		AdvanceClock(1200);
+		EngineLoop.Run(1f);
+		Assert.StartsWith("00:29:", Txt(Object.FindObjectOfType<ItemActiveChecker>(), "TimerText"));
 	}
 
 	[Fact]
