@@ -77,6 +77,8 @@ public class BuddyMessagesMenu : BaseMenu
     {
         DOTween.Kill(m_Avatar);
         DOTween.Kill(m_BuddyName);
+        DOTween.Kill(m_BuddyName.GetComponent<RectTransform>());
+        DOTween.Kill(m_NoMessagesAvailable);
         DOTween.Kill(m_BlackBar);
 
         for (int i = 0; i < m_BarButtons.Length; i++)

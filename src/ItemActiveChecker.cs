@@ -91,12 +91,12 @@ public class ItemActiveChecker : MonoBehaviour
     void OnShopProductBought(ShopProduct shopProduct)
     {
         // Matching is by product type against the offer type name, not by offer id.
-        for (int i = 0; i < m_ListWithOffers.Count; i++)
+        for (int i = m_ListWithOffers.Count - 1; i >= 0; i--)
         {
             if (shopProduct.type == m_ListWithOffers[i].type.ToString())
             {
-                // After a RemoveAt, the next element shifts into i and is skipped. Because of
-                // this, two adjacent matches are not both removed in one purchase.
+                // The loop runs backwards, so a RemoveAt shifts no entry still to be visited and
+                // every match is removed.
                 m_ListWithOffers.RemoveAt(i);
             }
         }

@@ -27,6 +27,9 @@ public class LastHandResult : MonoBehaviour
     [Space]
     [SerializeField] private Image _line;
 
+    // The friend's avatar made by the last refresh, let go of at the next one.
+    private Sprite _friendAvatar;
+
     public void SetLineActive(bool state)
     {
         _line.gameObject.SetActive(state);
@@ -51,7 +54,12 @@ public class LastHandResult : MonoBehaviour
                         var image = new Texture2D(200, 200);
                         image.LoadImage(avatarArray);
                         image.Apply();
-                        _avatar.sprite = Sprite.Create(image, new Rect(0.0f, 0.0f, image.width, image.height), new Vector2(0, 0));
+                        if (_friendAvatar != null)
+                        {
+                            Destroy(_friendAvatar.texture);
+                            Destroy(_friendAvatar);
+                        }
+                        _avatar.sprite = _friendAvatar = Sprite.Create(image, new Rect(0.0f, 0.0f, image.width, image.height), new Vector2(0, 0));
                         break;
                     }
                     else

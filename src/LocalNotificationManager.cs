@@ -158,8 +158,8 @@ public class LocalNotificationManager : Singleton<LocalNotificationManager>
 			{
 				LocalNotificationData localNotificationData = new LocalNotificationData();
 				localNotificationData.type = array[i];
-				// New records start active, so a clear-all resend includes them.
-				localNotificationData.active = true;
+				// New records start inactive: nothing is scheduled for them until a schedule call.
+				localNotificationData.active = false;
 				_data.notificationList.Add(localNotificationData);
 			}
 		}

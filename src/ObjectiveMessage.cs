@@ -162,13 +162,13 @@ public class ObjectiveMessage : MonoBehaviour
         // the end.
         m_SmallProgressCG.alpha = 0f;
 
-        yield return StartCoroutine(RebuildLayout());
+        yield return RebuildLayout();
 
         SetStartingValues();
 
-        yield return StartCoroutine(GetMessageSizeDelta());
+        yield return GetMessageSizeDelta();
 
-        yield return StartCoroutine(RebuildLayout());
+        yield return RebuildLayout();
         m_Message.sizeDelta = new Vector2(0, m_Message.rect.height);
         
         yield return new WaitForEndOfFrame();
@@ -225,13 +225,8 @@ public class ObjectiveMessage : MonoBehaviour
 
     private void SetStartingValues()
     {
-        // Skips the reset while inactive. This differs from ObjectiveCompletedMessage, which
-        // always resets.
-        if (!isActiveAndEnabled)
-        {
-            return;
-        }
-
+        // Resets while inactive too, as ObjectiveCompletedMessage does, so a disable during the
+        // animation leaves the pop-up hidden for its next enable.
         m_MessageCSF.enabled        = true;
         m_ScrollRect.verticalNormalizedPosition     = 0f;
         m_MessageTextsCG.alpha      = 0f;

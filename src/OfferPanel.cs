@@ -50,10 +50,11 @@ public class OfferPanel : MonoBehaviour {
     [SerializeField] private GameObject _bottomLine;
 
     /// <summary>
-    /// Static, so the first downloaded image is reused by every panel and every later offer, even
-    /// when a later offer has a different image URL.
+    /// Static, so a downloaded image is reused by every panel and every later offer with the same
+    /// image URL (_loadedRemoteImageUrl).
     /// </summary>
     private static Sprite _loadedRemoteImage;
+    private static string _loadedRemoteImageUrl;
 
     public static System.Action OnParticlesReachDestination;
     public static Action OnPurchaseCompleted;
@@ -196,11 +197,11 @@ public class OfferPanel : MonoBehaviour {
 
 
     /// <summary>
-    /// The image is downloaded once and cached. Only a fresh download fades in. On failure the
-    /// panel is left without a remote image.
+    /// The image is downloaded once per address and cached. Only a fresh download fades in. On
+    /// failure the panel is left without a remote image.
     /// </summary>
     IEnumerator ShowRemoteImage(string imageUrl) {
-        if (_loadedRemoteImage != null) {
+        if (_loadedRemoteImage != null && _loadedRemoteImageUrl == imageUrl) {
             _remoteImage.gameObject.SetActive(true);
             _remoteImage.sprite = _loadedRemoteImage;
             _remoteImage.SetNativeSize();
@@ -209,6 +210,7 @@ public class OfferPanel : MonoBehaviour {
             yield return www;
             if (string.IsNullOrEmpty(www.error)) {
                 _loadedRemoteImage = Sprite.Create(www.texture, new Rect(0f, 0f, www.texture.width, www.texture.height), new Vector2(0f, 0f));
+                _loadedRemoteImageUrl = imageUrl;
                 _remoteImage.gameObject.SetActive(true);
                 _remoteImage.sprite = _loadedRemoteImage;
                 _remoteImage.SetNativeSize();
@@ -217,6 +219,7 @@ public class OfferPanel : MonoBehaviour {
             } else {
                 Debug.LogError("Could not load image, url= " + imageUrl);
             }
+            www.Dispose();
         }
 
         // Runs after the image may have been resized to its native size, so the menu or panel

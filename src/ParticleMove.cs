@@ -86,10 +86,8 @@ public class ParticleMove : MonoBehaviour
             for (var i = 0; i < particleList.Length; i++)
             {
                 Vector3 destination = target.position;
-                foreach (var vector in Interpolate.NewBezier(Interpolate.Ease(Interpolate.EaseType.EaseInOutSine), new[]{transform.position, Vector3.zero}, 3))
-                {
-                    particleList[i].position = vector;
-                }
+                // The chip eases from this object to the target over seconds.
+                particleList[i].position = Vector3.Lerp(transform.position, destination, Interpolate.Ease(Interpolate.EaseType.EaseInOutSine)(Mathf.Clamp01(lerper)));
                 particleList[i].rotation3D =
                     Vector3.Lerp(particleList[i].rotation3D, particleList[i].rotation3D + new Vector3(0, rotateSpeed, 0),
                         Time.deltaTime * movementSpeed);

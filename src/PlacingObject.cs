@@ -24,7 +24,9 @@ public class PlacingObject : MonoBehaviour {
 
 		RaycastHit hit;
 		Quaternion rot = new Quaternion();
-		if (Physics.Raycast (transform.position, -transform.localPosition, out hit))
+		// The ray points at the parent's origin in world space.
+		Vector3 centre = transform.parent != null ? transform.parent.position : Vector3.zero;
+		if (Physics.Raycast (transform.position, centre - transform.position, out hit))
 		{
 			rot.SetLookRotation(hit.normal);
 			transform.rotation = rot;

@@ -483,7 +483,6 @@ public class PokerEngine : MonoBehaviour {
 				mDecisionTimer += Time.deltaTime;
 			} else {
 				handleBettingAction (mGameData.CurrentPlayersTurn.PlayerId, PokerAction.FOLD);
-				PokerEventHandler.PlayerBettingAction (mGameData.CurrentPlayersTurn, mGameData.CurrentTotalChipsInPot, _skipRound);
 			}
 		}
 	}
@@ -1070,6 +1069,8 @@ public class PokerEngine : MonoBehaviour {
 		}
 
 		mForcedEndGame = false;
+		mHumanPlayerBusted = false;
+		mPlayerRankList.Clear ();
 	}
 
 	private PokerPlayerInfo GetPlayerOnSeat(int _seatIndex) {

@@ -16,6 +16,8 @@ public class PokerRankingEntry : MonoBehaviour {
 
     PokerPlayerInfo myPlayer;
     internal float targetAlpha = 1;
+    // The friend's avatar made by the last rebuild, let go of at the next one.
+    Sprite friendAvatar;
 
     public void SetEntry(PokerPlayerInfo info, int playerPosition = -1) {
         gameObject.SetActive(true);
@@ -57,7 +59,11 @@ public class PokerRankingEntry : MonoBehaviour {
                         var texture = new Texture2D(200, 200);
                         texture.LoadImage(imageData);
                         texture.Apply();
-                        avatar.sprite = Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height), new Vector2(0f, 0f));
+                        if (friendAvatar != null) {
+                            Destroy(friendAvatar.texture);
+                            Destroy(friendAvatar);
+                        }
+                        avatar.sprite = friendAvatar = Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height), new Vector2(0f, 0f));
                         break;
                     } else {
                         avatar.sprite = PlayerManager.Instance.GetAvatar(info.PlayerId);

@@ -56,9 +56,10 @@ public class PokerSpotLights : MonoBehaviour {
                 canvasGroup.DOFade(1, 0.3f);
 
                 //pop in
+                // A pop-in still running is completed first, so its full scale is the target.
+                seat.DOKill(true);
                 Vector3 scaleTo = seat.localScale;
-                // The seat starts at 80% of its current scale and grows back to it. If a pop-in is
-                // still running, the partly shrunk scale becomes the target.
+                // The seat starts at 80% of its scale and grows back to it.
                 Vector3 scaleFrom = new Vector3(scaleTo.x, seat.localScale.y, seat.localScale.z);
 
                 seat.localScale = scaleFrom * 0.8f;

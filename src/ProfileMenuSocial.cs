@@ -265,9 +265,9 @@ public class ProfileMenuSocial : SocialMenuContent
         yield return new WaitForSeconds(0.1f);
         line.transform.DOScale(1, 0.5f);
 
-        // Only the authenticated layout scales the friend code button in here; otherwise
-        // AnimateFriendId does it when the code arrives.
-        if (Singleton<SocialManager>.Instance.HasAuthentication())
+        // The authenticated layout, or a friend code already shown, scales the friend code button
+        // in here; otherwise AnimateFriendId does it when the code arrives.
+        if (Singleton<SocialManager>.Instance.HasAuthentication() || m_FriendCodeButton.activeSelf)
         {
             yield return new WaitForSeconds(0.1f);
             m_FriendCodeButton.transform.DOScale(1f, 0.33f).SetEase(Ease.OutBack);

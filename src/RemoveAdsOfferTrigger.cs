@@ -93,9 +93,9 @@ public class RemoveAdsOfferTrigger : MonoBehaviour {
             return;
         }
 
-		// The offer fires when the count modulo intervalShowAds equals 1. With an interval of 3,
-		// that is after the 1st, 4th and 7th interstitial. An intervalShowAds of 0 throws here.
-		if (AdManager.Instance.InterstitialShownCount % _remoteSetting.intervalShowAds == 1) {
+		// The offer fires after the 1st interstitial and every intervalShowAds after it. With an
+		// interval of 3, that is after the 1st, 4th and 7th; an interval of 0 or 1 fires after each.
+		if ((AdManager.Instance.InterstitialShownCount - 1) % Mathf.Max(_remoteSetting.intervalShowAds, 1) == 0) {
             CreateOfferAndAddToShop();
         }
     }

@@ -23,8 +23,8 @@ public class Request : MonoBehaviour {
 			Dictionary<string, string> headers = new Dictionary<string, string>();
 			headers["Content-Type"] = "application/json";
 
-			// The body is ASCII-encoded, so non-ASCII characters in the JSON do not survive.
-			var encodedString = System.Text.Encoding.ASCII.GetBytes(jsonString);
+			// The body is UTF-8, so non-ASCII characters in the JSON survive.
+			var encodedString = System.Text.Encoding.UTF8.GetBytes(jsonString);
 			www = new WWW(url, encodedString, headers);
 		} 
         else 
@@ -49,6 +49,7 @@ public class Request : MonoBehaviour {
         	}
         }
 
+        www.Dispose();
         Destroy(gameObject);
 	}
 

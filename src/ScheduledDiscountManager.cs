@@ -67,8 +67,9 @@ public class ScheduledDiscountManager : Singleton<ScheduledDiscountManager>
             discountPercentage = item.percentage;
 
             // Listeners are told about every discount found, even while the banner is cooling
-            // down. This throws if there are no subscribers.
-            OnScheduledDiscountActivated(item);
+            // down.
+            if (OnScheduledDiscountActivated != null)
+                OnScheduledDiscountActivated(item);
 
             // On a fresh save cooldownEndTime is 0, so the first discount always shows its banner.
             if (TimeManager.Instance.RealTime > _discountData.cooldownEndTime)
@@ -109,6 +110,7 @@ public class ScheduledDiscountManager : Singleton<ScheduledDiscountManager>
             Debug.LogError("Could not load discount image " + discountUrl);
             MenuManager.Instance.Show<ScheduledDiscountMenu>(discountPercentage);
         }
+        www.Dispose();
     }
 
     private void StartCooldown() {

@@ -103,6 +103,13 @@ public class ScreenShotManager : Singleton<ScreenShotManager>
 		RenderTexture.active = renderTexture;
 		texture2D.ReadPixels(new Rect(0f, 0f, texture2D.width, texture2D.height), 0, 0);
 		texture2D.Apply();
+		// The render texture is let go of once read, and the previous capture once replaced.
+		RenderTexture.active = null;
+		Destroy(renderTexture);
+		if (prevScenarioScreen != null)
+		{
+			Destroy(prevScenarioScreen);
+		}
 		prevScenarioScreen = texture2D;
 		HUD.Instance.screenshotLogoImage.gameObject.SetActive(false);
 		m_ScreenShotSprite = Sprite.Create(prevScenarioScreen, new Rect(0f, 0f, prevScenarioScreen.width, prevScenarioScreen.height), new Vector2(0.5f, 0.5f));
@@ -133,11 +140,15 @@ public class ScreenShotManager : Singleton<ScreenShotManager>
 
 	private void ShareScreenShotCallback(IResult result)
 	{
+		// A failed upload is neither announced nor shown as uploaded.
+		if (!string.IsNullOrEmpty(result.Error))
+		{
+			return;
+		}
 		if (OnFBShareUploaded != null)
 		{
 			OnFBShareUploaded();
 		}
-		// The success message is shown whatever the result holds.
 		MenuManager.Instance.Show<MessageMenu>(LanguageManager.GetText("UPLOADED").ToUpper(), LanguageManager.GetText("UPLOADED_TO_FACEBOOK"));
 	}
 

@@ -172,6 +172,7 @@ public class ShopMenu : BaseMenu
 		else
 		{
 			HideProducts(holderChipsProducts);
+			loadingFailedText.gameObject.SetActive(true);
 		}
 
 		//Tickets products
@@ -215,6 +216,7 @@ public class ShopMenu : BaseMenu
 		else
 		{
 			HideProducts(holderTicketsProducts);
+			loadingFailedText.gameObject.SetActive(true);
 		}
 
 
@@ -298,7 +300,11 @@ public class ShopMenu : BaseMenu
 	private int GetOfferIndexPlacement(List<ShopProduct> _productList, int activeOfferIndex)
 	{
 		// Works on a reversed copy to match the last-to-first display order without changing the
-		// caller's list.
+		// caller's list. Without a product list the offer goes to the top.
+		if (_productList == null)
+		{
+			return 0;
+		}
 		List<ShopProduct> productList = new List<ShopProduct>(_productList);
 		productList.Reverse();
 

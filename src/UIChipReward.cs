@@ -26,9 +26,8 @@ public class UIChipReward : MonoBehaviour
     
     targetAmount = amount;
 
-    // With duration 0, timer / duration is infinite or NaN, and the Lerp gives either the full
-    // amount at once or NaN.
-    duration = 0f;
+    // The count starts again from 0 and takes duration seconds.
+    timer = 0f;
     show = true;
     
     // A non-empty prefix gets a space after it, for example "+" becomes "+ ".
@@ -76,11 +75,11 @@ public class UIChipReward : MonoBehaviour
       t = 1f;
     }
 
-    long amount = (long)Mathf.Lerp(0, targetAmount, t);
+    // At the end the target itself is shown, as a float can't hold every large amount.
+    long amount = t >= 1f ? targetAmount : (long)Mathf.Lerp(0, targetAmount, t);
     value.text = _prefix + UITools.ShortFormatNumber(amount, true, 10000, 3);
     
-    // Counting stops only when the lerp lands exactly on the target, which happens once t reaches
-    // 1.
+    // Counting stops once t reaches 1.
     if (amount == targetAmount)
     {
 	    show = false;

@@ -11,7 +11,7 @@ using System.Threading.Tasks;
 namespace UnityEngine
 {
 	/// <summary>An HTTP request started on creation. A coroutine that yields it waits (on the wall clock) until the response is in.</summary>
-	public class WWW : CustomYieldInstruction
+	public class WWW : CustomYieldInstruction, IDisposable
 	{
 		static readonly HttpClient s_Client = new HttpClient { Timeout = TimeSpan.FromSeconds(60) };
 		readonly Task m_Task;
@@ -65,6 +65,13 @@ namespace UnityEngine
 				m_Texture.LoadImage(m_Bytes);
 				return m_Texture;
 			}
+		}
+
+		/// <summary>Lets go of the response; a texture already taken stays with its taker.</summary>
+		public void Dispose()
+		{
+			m_Bytes = new byte[0];
+			m_Texture = null;
 		}
 	}
 
