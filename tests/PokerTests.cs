@@ -290,6 +290,26 @@ public class PokerTests : PokerTest
 		Assert.Equal(5, data.OtherTablePlayers.Count);
 		Assert.Equal(11000, data.Players.Concat(data.OtherTablePlayers).Sum(p => p.Stack + p.TotalBet));
 		NoExceptions();
+		Object.Destroy(GameObject.Find("PokerEngine"));
+		EngineLoop.Frame();
+
+		// Two bust here and two short stacks are left at the other tables (eight in all, one table):
+		// their round takes both, one of them busts there, and everyone is in the ranking of the end,
+		// all-ins played to it.
+		data = Table(PokerState.EndRound, null, 1000, 1000, 1000, 1000, 1000, 1000, 0, 0);
+		data.OtherTablePlayers.Add(new PokerPlayerInfo { PlayerId = User + 8, Name = "O0", Stack = 10 });
+		data.OtherTablePlayers.Add(new PokerPlayerInfo { PlayerId = User + 9, Name = "O1", Stack = 10 });
+		data.TotalPlayers.AddRange(data.OtherTablePlayers);
+		Play(data);
+		for (int i = 0; i < 400 && Ranking == null; i++)
+		{
+			int seen = Turns.Count;
+			EngineLoop.Run(0.5f);
+			if (Turns.Count > seen)
+				PokerEventHandler.PokerDecision(Turns.Last().PlayerId, PokerAction.ALLIN, 0);
+		}
+		Assert.Equal(10, Ranking.Count);
+		NoExceptions();
 	}
 
 	[Fact]

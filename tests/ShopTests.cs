@@ -172,11 +172,14 @@ public class ShopTests : GameTest
 		Assert.False(menu.gameObject.activeSelf);
 	}
 
-	[Fact]
-	public void AdsBringTheRemoveAdsOfferAndTheShopButtonTellsOfIt()
+	[Theory]
+	[InlineData(3)]
+	[InlineData(1)]
+	[InlineData(0)] // as when the setting leaves the interval out
+	public void AdsBringTheRemoveAdsOfferAndTheShopButtonTellsOfIt(int interval)
 	{
 		PlayerPrefs.SetInt("IntroAnimationDone", 1);
-		Settings(REMOTE, "{\"SHOP_INCREASE_PERCENTAGE\":20,\"REMOVE_ADS\":{\"minShopProductIndex\":2,\"increasePercentage\":50,\"intervalShowAds\":3}}");
+		Settings(REMOTE, "{\"SHOP_INCREASE_PERCENTAGE\":20,\"REMOVE_ADS\":{\"minShopProductIndex\":2,\"increasePercentage\":50,\"intervalShowAds\":" + interval + "}}");
 		Launch();
 		ShopButtonMessage bubble = Object.FindObjectOfType<ShopButton>().shopButtonMessage;
 		Assert.True(bubble.gameObject.activeSelf);
@@ -294,8 +297,16 @@ public class ShopTests : GameTest
 	{
 		Launch();
 		EnterMatch();
-		LeaveMatch(KeyCode.F);
-		UIRewards rewards = Object.FindObjectOfType<UIRewards>();
+		Input.PressKey(KeyCode.F);
+		UIRewards rewards = null;
+		for (int i = 0; i < 3000 && string.IsNullOrEmpty(rewards?.chipReward.value.text); i++)
+		{
+			EngineLoop.Frame();
+			rewards = Object.FindObjectOfType<UIRewards>();
+		}
+		// The prize counts up over the reward's duration.
+		Assert.InRange(long.Parse(rewards.chipReward.value.text), 1, 100);
+		EngineLoop.Run(3f);
 		Assert.Equal("1,500", rewards.chipReward.value.text);
 		Assert.NotNull(rewards.chipReward.images.GetComponentInChildren<FicheStack>());
 		Assert.False(rewards.ticketReward.gameObject.activeSelf);
@@ -421,6 +432,41 @@ public class ShopTests : GameTest
 		Buy(OfferManager.Instance.Data.activeOffers[0].product);
 		Restart();
 		Assert.Equal(new[] { "vip" }, ActiveOffers());
+	}
+
+	/// <summary>Two scheduled offers (chips and spins) with their own images: each panel in the shop shows its own.</summary>
+	[Fact]
+	public void ScheduledOffersShowTheirOwnImages()
+	{
+		TcpListener probe = TcpListener.Create(0);
+		probe.Start();
+		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		HttpListener server = new HttpListener();
+		server.Prefixes.Add($"http://localhost:{port}/");
+		server.Start();
+		System.Threading.Tasks.Task.Run(() => {
+			while (server.IsListening)
+			{
+				HttpListenerContext context;
+				try { context = server.GetContext(); } catch (HttpListenerException) { return; }
+				byte[] png = new Texture2D(context.Request.Url.AbsolutePath == "/a.png" ? 40 : 20, 10).EncodeToPNG();
+				context.Response.OutputStream.Write(png, 0, png.Length);
+				context.Response.Close();
+			}
+		});
+
+		PlayerPrefs.SetInt("IntroAnimationDone", 1);
+		Settings(REMOTE, "{\"SCHEDULED_A\":" + ScheduledOffer("offer", -1, 1, "spring", $",\"imageUrl\":\"http://localhost:{port}/a.png\"") +
+			",\"SCHEDULED_B\":" + ScheduledOffer("spin_offer", -1, 1, "spins", SPINS + $",\"imageUrl\":\"http://localhost:{port}/b.png\"") + "}");
+		Launch();
+		Assert.Equal(new[] { "spring", "spins" }, ActiveOffers());
+		MenuManager.Instance.Show<ShopMenu>(ShopMenu.ShopTab.CHIPS, "hud");
+		EngineLoop.Run(1f);
+		server.Stop();
+		var widths = Menu<ShopMenu>().holderChipsProducts.GetComponentsInChildren<OfferPanel>()
+			.Select(p => p.GetComponentsInChildren<Image>(true).First(i => i.name == "remoteImage")).Select(i => i.gameObject.activeSelf ? i.sprite.texture.width : -1);
+		Assert.Equal(new[] { 20, 40 }, widths.OrderBy(w => w));
 	}
 
 	[Fact]

@@ -118,6 +118,24 @@ public class SocialTests : SocialGameTest
 		Assert.Null(ReferralManager.Instance.InstalledReferralCode);
 	}
 
+	/// <summary>A friend installed with the user's code: its button pays the inviter once, and a later scene does not pay again.</summary>
+	[Fact]
+	public void Referral_InviterIsRewardedOncePerInvitee()
+	{
+		ServerHas("{\"referralCodes\":{\"" + Device + "\":\"MYCODE12\"},\"invitees\":{\"MYCODE12\":[\"friend-device\"]}}");
+		PlayerPrefs.SetInt("IntroAnimationDone", 1);
+		Launch();
+		ReferFriendMenu menu = Active<ReferFriendMenu>();
+		Assert.Equal(Text("RF_INVITER_REWARD_MESSAGE_FOR_SINGLE_INVITEE").Replace("{chipsAmount}", UITools.ShortFormatNumber(1000, true)), menu.messageText.text);
+		long chips = PlayerManager.Instance.UserChips;
+		menu.OnClickButton();
+		Assert.Equal(chips + 1000, PlayerManager.Instance.UserChips);
+
+		PlayMatch("MIAMI", KeyCode.E);
+		Assert.Null(Active<ReferFriendMenu>());
+		Assert.Equal(1, ReferralManager.Instance.ReceivedInviterRewardCount);
+	}
+
 	[Fact]
 	public void AddFriendByCode_ShowsTheCodeInBlocksAndSendsTheRequest()
 	{
@@ -215,6 +233,15 @@ public class SocialTests : SocialGameTest
 		Assert.Equal("My table", fields["message"]);
 		Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, ((byte[])fields["image"]).Take(4));
 		Assert.Equal(Text("UPLOADED_TO_FACEBOOK"), Message());
+
+		// An upload that fails (the session ended before it) is not told as uploaded.
+		MenuManager.Instance.Hide("MessageMenu");
+		ScreenShotManager.Instance.ShowPopup("Again");
+		Active<ShareScreenShotMenu>().OnClickShare();
+		FB.LogOut();
+		EngineLoop.Run(0.1f);
+		Assert.Single(FB.Photos);
+		Assert.Null(Message());
 	}
 
 	/// <summary>RequestManager sends known actions only, and no faster than GAMESPARKS_SETTINGS' interval unless forced.</summary>
@@ -261,7 +288,7 @@ public class SocialTests : SocialGameTest
 		});
 
 		var outcome = new List<string>();
-		foreach (var (path, json, post) in new[] { ("save", "{\"chips\":500}", true), ("load", "id=7", false), ("missing", "", false) })
+		foreach (var (path, json, post) in new[] { ("save", "{\"chips\":500,\"name\":\"Zoë\"}", true), ("load", "id=7", false), ("missing", "", false) })
 		{
 			Request request = Request.Make(url + path, json, post);
 			request.OnComplete += r => outcome.Add(path + " complete");
@@ -271,7 +298,7 @@ public class SocialTests : SocialGameTest
 
 		Assert.True(serving.Wait(5000));
 		Assert.Equal(new[] { "save complete", "load complete", "missing error" }, outcome);
-		Assert.Equal(new[] { "POST /save application/json {\"chips\":500}", "GET /load?id=7  ", "GET /missing?  " }, received);
+		Assert.Equal(new[] { "POST /save application/json {\"chips\":500,\"name\":\"Zoë\"}", "GET /load?id=7  ", "GET /missing?  " }, received);
 		Assert.Empty(UnityEngine.Object.FindObjectsOfType<Request>());
 	}
 
@@ -354,6 +381,8 @@ public class SocialTests : SocialGameTest
 	{
 		Launch();
 		Assert.Equal(Phone.PushToken, Server.Records.pushTokens[Device]);
+		// Nothing is scheduled yet, so no reminder counts as active.
+		Assert.DoesNotContain(Enum.GetValues<LocalNotificationType>(), LocalNotificationManager.Instance.IsNotificationActive);
 		var messages = Enumerable.Range(1, 4).Select(i => Text("GET_USER_BACK_NOTIFICATION_" + i)).OrderBy(m => m);
 		for (int pause = 0; pause < 2; pause++)
 		{
