@@ -434,13 +434,12 @@ public class ShopTests : GameTest
 		Assert.Equal(new[] { "vip" }, ActiveOffers());
 	}
 
-	/// <summary>Two scheduled offers (chips and spins) with their own images: each panel in the shop shows its own.</summary>
-	[Fact]
-	public void ScheduledOffersShowTheirOwnImages()
+	/// <summary>A local web server of images until stopped: each answer a PNG of the width that its path gives and height 30.</summary>
+	static HttpListener ImageServer(Func<string, int> width, out int port)
 	{
 		TcpListener probe = TcpListener.Create(0);
 		probe.Start();
-		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+		port = ((IPEndPoint)probe.LocalEndpoint).Port;
 		probe.Stop();
 		HttpListener server = new HttpListener();
 		server.Prefixes.Add($"http://localhost:{port}/");
@@ -450,12 +449,19 @@ public class ShopTests : GameTest
 			{
 				HttpListenerContext context;
 				try { context = server.GetContext(); } catch (HttpListenerException) { return; }
-				byte[] png = new Texture2D(context.Request.Url.AbsolutePath == "/a.png" ? 40 : 20, 10).EncodeToPNG();
+				byte[] png = new Texture2D(width(context.Request.Url.AbsolutePath), 30).EncodeToPNG();
 				context.Response.OutputStream.Write(png, 0, png.Length);
 				context.Response.Close();
 			}
 		});
+		return server;
+	}
 
+	/// <summary>Two scheduled offers (chips and spins) with their own images: each panel in the shop shows its own.</summary>
+	[Fact]
+	public void ScheduledOffersShowTheirOwnImages()
+	{
+		HttpListener server = ImageServer(path => path == "/a.png" ? 40 : 20, out int port);
 		PlayerPrefs.SetInt("IntroAnimationDone", 1);
 		Settings(REMOTE, "{\"SCHEDULED_A\":" + ScheduledOffer("offer", -1, 1, "spring", $",\"imageUrl\":\"http://localhost:{port}/a.png\"") +
 			",\"SCHEDULED_B\":" + ScheduledOffer("spin_offer", -1, 1, "spins", SPINS + $",\"imageUrl\":\"http://localhost:{port}/b.png\"") + "}");
@@ -472,19 +478,7 @@ public class ShopTests : GameTest
 	[Fact]
 	public void DiscountBannerWaitsTwelveHoursBetweenShowings()
 	{
-		TcpListener probe = TcpListener.Create(0);
-		probe.Start();
-		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
-		HttpListener server = new HttpListener();
-		server.Prefixes.Add($"http://localhost:{port}/");
-		server.Start();
-		server.GetContextAsync().ContinueWith(t => {
-			byte[] png = new Texture2D(40, 30).EncodeToPNG();
-			t.Result.Response.OutputStream.Write(png, 0, png.Length);
-			t.Result.Response.Close();
-		});
-
+		HttpListener server = ImageServer(path => 40, out int port);
 		PlayerPrefs.SetInt("IntroAnimationDone", 1);
 		Settings(REMOTE, "{\"SCHEDULED_DISCOUNT\":" + Scheduled("discount", -1, 24, $"\"id\":\"d1\",\"imageUrl\":\"http://localhost:{port}/discount_\",\"percentage\":30") + "}");
 		Launch();
