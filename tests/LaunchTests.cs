@@ -6,7 +6,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// Launch from the start screen to the world map through the loading overlay (issue 4).
+/// Launch from the start screen to the world map through the loading overlay.
 /// </summary>
 public class LaunchTests : GameTest
 {

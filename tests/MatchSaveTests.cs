@@ -7,7 +7,7 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// Issue 6: resume a saved match, force-end a match by the debug keys, poker speed.
+/// Resume a saved match, force-end a match by the debug keys, poker speed.
 /// </summary>
 public class MatchSaveTests : PokerTest
 {

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Menus, settings, the profile and the player's data (issue 8).
+/// Menus, settings, the profile and the player's data.
 /// </summary>
 public class MenuTests : GameTest
 {

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Issue 11: objectives, from the events of a match to the reward.</summary>
+/// <summary>Objectives, from the events of a match to the reward.</summary>
 public class ObjectivesTests : SocialGameTest
 {
 	static ObjectiveData Objective => ObjectivesManager.Instance.GetActiveObjective();

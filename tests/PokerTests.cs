@@ -133,7 +133,7 @@ public abstract class PokerTest : GameTest
 }
 
 /// <summary>
-/// Issue 5: a match at a spot against computer players, and the poker rules it rests on.
+/// A match at a spot against computer players, and the poker rules it rests on.
 /// </summary>
 public class PokerTests : PokerTest
 {

@@ -13,7 +13,7 @@ using Object = UnityEngine.Object;
 
 /// <summary>
 /// The shop, offers, remove-ads and the shop button, scheduled items, inventory, rewards and the
-/// coupon button (issue 9). The app store answers unpaid unless the test pays.
+/// coupon button. The app store answers unpaid unless the test pays.
 /// </summary>
 public class ShopTests : GameTest
 {

@@ -9,7 +9,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The slots auto-spin menu (issue 12).
+/// The slots auto-spin menu.
 /// </summary>
 public class SlotsTests : GameTest
 {

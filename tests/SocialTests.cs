@@ -51,7 +51,7 @@ public abstract class SocialGameTest : GameTest
 	}
 }
 
-/// <summary>Issue 10: referral, friends, screenshot sharing, server requests, privacy, sessions, notifications.</summary>
+/// <summary>Referral, friends, screenshot sharing, server requests, privacy, sessions, notifications.</summary>
 public class SocialTests : SocialGameTest
 {
 	[Fact]

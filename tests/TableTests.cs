@@ -7,7 +7,7 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// Issues 7 and 15: the poker table's look, and its view of a played match (seat lights, flights,
+/// The poker table's look, and its view of a played match (seat lights, flights,
 /// bet labels, the decision panel, the skip button, the ranking and the last hand's rows).
 /// </summary>
 public class TableTests : PokerTest
