@@ -1256,10 +1256,10 @@ public class PokerEngine : MonoBehaviour {
 	private List<List<int>> getSeatDistribution(float totalPlayers, float tableSize){
 		List<List<int>> scheme = new List<List<int>>();
 		string leftUnvisualized = string.Empty;
-		int playersLeft = 0;
+		int playersSeated = 0;
 		int amountOfTables = Mathf.CeilToInt (totalPlayers / tableSize);
 
-		int playersSeatedInaRow = 0;
+		int emptySeatsInARow = 0;
 
 		// The loop covers every seat of every table, so rows always have exactly tableSize entries
 		// even when the last one is partly empty.
@@ -1270,9 +1270,9 @@ public class PokerEngine : MonoBehaviour {
 				if (scheme.Count < tableIndex + 1) {
 					scheme.Add (new List<int> ());
 				}
-				if (playersLeft < totalPlayers) {
+				if (playersSeated < totalPlayers) {
 					scheme [tableIndex].Add (1);
-					playersLeft++;
+					playersSeated++;
 				} else {
 					scheme [tableIndex].Add (0);
 				}
@@ -1283,18 +1283,18 @@ public class PokerEngine : MonoBehaviour {
 				bool fakePlayer = false;
 				// On a single table, empty seats are scattered at random while enough seats remain
 				// for everyone still unseated, and never more than two in a row.
-				if (i > 0 && totalPlayers - playersLeft + i < tableSize && Random.Range (0, 2) == 0 && playersSeatedInaRow < 2) {
+				if (i > 0 && totalPlayers - playersSeated + i < tableSize && Random.Range (0, 2) == 0 && emptySeatsInARow < 2) {
 					fakePlayer = true;
 				}
-				if (fakePlayer || playersLeft >= totalPlayers) {
-					playersSeatedInaRow++;
+				if (fakePlayer || playersSeated >= totalPlayers) {
+					emptySeatsInARow++;
 					leftUnvisualized += "0,";
 					scheme [tableIndex].Add (0);
 				} else {
-					playersSeatedInaRow = 0;
+					emptySeatsInARow = 0;
 					leftUnvisualized += "1,";
 					scheme [tableIndex].Add (1);
-					playersLeft++;
+					playersSeated++;
 				}
 			}
 		}
