@@ -84,7 +84,7 @@ public class SessionInfo : Singleton<SessionInfo>
 
 	private void Load()
 	{
-		string text = Singleton<SaveAndLoadProxy>.Instance.Load("SessionSaveData");
+		string text = Singleton<SaveAndLoadProxy>.Instance.Load(SAVE_KEY);
 		if (string.IsNullOrEmpty(text))
 		{
 			_sessionData = new SessionData();
@@ -99,6 +99,6 @@ public class SessionInfo : Singleton<SessionInfo>
 
 	private void Save()
 	{
-		Singleton<SaveAndLoadProxy>.Instance.Save("SessionSaveData", JsonUtility.ToJson(_sessionData));
+		Singleton<SaveAndLoadProxy>.Instance.Save(SAVE_KEY, JsonUtility.ToJson(_sessionData));
 	}
 }
