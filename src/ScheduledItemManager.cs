@@ -34,7 +34,7 @@ public class ScheduledItemManager : Singleton<ScheduledItemManager>
     private void SceneManager_sceneLoaded(Scene arg0, LoadSceneMode arg1) {
         // The scan runs only on the first scene loaded after the start screen, and only once the
         // intro animation has finished.
-        if(SceneLoader.Instance.PreviousSceneName != "StartScreen") {
+        if(SceneLoader.Instance.PreviousSceneName != SceneNames.START_SCENE) {
             return;
         }
 
