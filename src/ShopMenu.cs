@@ -136,7 +136,7 @@ public class ShopMenu : BaseMenu
 				// Non-product children and slots beyond the product count are hidden; shopIndex
 				// still decrements for every child, so a non-product child consumes a product
 				// slot.
-				if (item.GetComponent<ShopProductUI>() as ShopProductUI != null && shopIndex >= 0)
+				if (item.GetComponent<ShopProductUI>() != null && shopIndex >= 0)
 				{
 					item.gameObject.SetActive(true);
 					if (bestValueSet)
@@ -184,7 +184,7 @@ public class ShopMenu : BaseMenu
 			for (int i = 0; i < holderTicketsProducts.childCount; i++)
 			{
 				var item = holderTicketsProducts.GetChild(i);
-				if (item.GetComponent<ShopProductUI>() as ShopProductUI != null && shopIndex >= 0)
+				if (item.GetComponent<ShopProductUI>() != null && shopIndex >= 0)
 				{
 					item.gameObject.SetActive(true);
 					if (bestValueSet)
