@@ -91,13 +91,13 @@ public class ScreenShotManager : Singleton<ScreenShotManager>
 		UnityEngine.Debug.Log(camerasToMerge.Count);
 		for (int i = 0; i < camerasToMerge.Count; i++)
 		{
-			Camera obj = camerasToMerge[i];
+			Camera camera = camerasToMerge[i];
 			// Each camera's own target is restored after rendering, so normal display is
 			// unaffected; both draw into the same render texture, main camera first and UI on top.
-			targetTexture = obj.targetTexture;
-			obj.targetTexture = renderTexture;
-			obj.Render();
-			obj.targetTexture = targetTexture;
+			targetTexture = camera.targetTexture;
+			camera.targetTexture = renderTexture;
+			camera.Render();
+			camera.targetTexture = targetTexture;
 		}
 		// ReadPixels copies from RenderTexture.active, so it must be set first.
 		RenderTexture.active = renderTexture;
