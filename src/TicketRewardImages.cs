@@ -45,9 +45,9 @@ public class TicketRewardImages : MonoBehaviour
         for (int i = 0; i < transform.childCount; i++)
         {
             Transform t = transform.GetChild(i);
-            Image image1 = t.GetComponent<Image>();
+            Image image = t.GetComponent<Image>();
             // A zero-length fade makes each child fully transparent at once.
-            image1.DOFade(0, 0);
+            image.DOFade(0, 0);
         }
     }
 
@@ -67,8 +67,8 @@ public class TicketRewardImages : MonoBehaviour
             Transform t = transform.GetChild(i);
             if (i < amount)
             {
-                Image image1 = t.GetComponent<Image>();
-                image1.DOFade(0, 0);
+                Image image = t.GetComponent<Image>();
+                image.DOFade(0, 0);
                 t.gameObject.SetActive(true);
             }
             else
