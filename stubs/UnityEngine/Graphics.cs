@@ -48,7 +48,6 @@ namespace UnityEngine
 		public byte[] EncodeToPNG()
 		{
 			bool alpha = format != TextureFormat.RGB24;
-			int bpp = alpha ? 4 : 3;
 			var raw = new MemoryStream();
 			for (int y = height - 1; y >= 0; y--)
 			{
