@@ -29,7 +29,7 @@ namespace UnityEngine
 		public static bool operator !=(Object a, Object b) => !(a == b);
 
 		/// <summary>Copy for Instantiate of objects that are not GameObjects or Components (Material, Sprite...).</summary>
-		internal virtual Object CloneObject() { var c = (Object)MemberwiseClone(); return c; }
+		internal virtual Object CloneObject() { return (Object)MemberwiseClone(); }
 
 		public static Object Instantiate(Object original) => Prefab.Instantiate(original, null, false, null);
 		public static Object Instantiate(Object original, Transform parent) => Prefab.Instantiate(original, parent, false, null);
