@@ -82,8 +82,7 @@ public class Inventory : Singleton<Inventory>
 		{
 			// Returns the first item with this id; AddItem merges into that one entry, so ids stay
 			// unique.
-			InventoryItem inventoryItem = _inventoryData.items.Find(s => s.id == id);
-			return inventoryItem;
+			return _inventoryData.items.Find(s => s.id == id);
 		}
 		return null;
 	}
