@@ -129,7 +129,7 @@ public class LocalNotificationManager : Singleton<LocalNotificationManager>
 
 	private void Load()
 	{
-		string text = Singleton<SaveAndLoadProxy>.Instance.Load("PushNotificationSaveData");
+		string text = Singleton<SaveAndLoadProxy>.Instance.Load(SAVE_KEY);
 		// Text of two characters or fewer, such as "{}", is treated as no save.
 		if (string.IsNullOrEmpty(text) || text.Length <= 2)
 		{
@@ -168,6 +168,6 @@ public class LocalNotificationManager : Singleton<LocalNotificationManager>
 	private void Save()
 	{
 		string json = JsonUtility.ToJson(_data);
-		Singleton<SaveAndLoadProxy>.Instance.Save("PushNotificationSaveData", json);
+		Singleton<SaveAndLoadProxy>.Instance.Save(SAVE_KEY, json);
 	}
 }
