@@ -102,9 +102,9 @@ public class ObjectiveMessage : MonoBehaviour
 
     #endregion MONOBEHAVIOUR METHODS
 
-    private void OnObjectivesManagerStateChanged(ObjectivesManagerState objectiveManager)
+    private void OnObjectivesManagerStateChanged(ObjectivesManagerState state)
     {
-        switch (objectiveManager)
+        switch (state)
         {
             case ObjectivesManagerState.IN_PROGRESS:
                 _lastAmount = GetCurrentAmount();
