@@ -19,20 +19,20 @@ public class SafeAreaPositioning : MonoBehaviour
 		{
 			// Half the left inset is used as the horizontal offset; a 132 px inset moves left
 			// buttons 66 right and right buttons 66 left.
-			float num = safeArea.x / 2f;
-			UnityEngine.Debug.Log("new x:" + num);
+			float horizontalOffset = safeArea.x / 2f;
+			UnityEngine.Debug.Log("new x:" + horizontalOffset);
 			if (topLeftButtons != null)
 			{
 				for (int i = 0; i < topLeftButtons.Count; i++)
 				{
-					topLeftButtons[i].anchoredPosition = new Vector2(num, topLeftButtons[i].anchoredPosition.y);
+					topLeftButtons[i].anchoredPosition = new Vector2(horizontalOffset, topLeftButtons[i].anchoredPosition.y);
 				}
 			}
 			if (topRightButtons != null)
 			{
 				for (int j = 0; j < topRightButtons.Count; j++)
 				{
-					topRightButtons[j].anchoredPosition = new Vector2(num * -1f, topRightButtons[j].anchoredPosition.y);
+					topRightButtons[j].anchoredPosition = new Vector2(horizontalOffset * -1f, topRightButtons[j].anchoredPosition.y);
 				}
 			}
 			if (bottomLeftButtons != null)
@@ -41,14 +41,14 @@ public class SafeAreaPositioning : MonoBehaviour
 				{
 					// Bottom buttons also get their y replaced by the safe area's bottom inset,
 					// while top buttons keep their y.
-					bottomLeftButtons[k].anchoredPosition = new Vector2(num, safeArea.y);
+					bottomLeftButtons[k].anchoredPosition = new Vector2(horizontalOffset, safeArea.y);
 				}
 			}
 			if (bottomRightButtons != null)
 			{
 				for (int l = 0; l < bottomRightButtons.Count; l++)
 				{
-					bottomRightButtons[l].anchoredPosition = new Vector2(num * -1f, safeArea.y);
+					bottomRightButtons[l].anchoredPosition = new Vector2(horizontalOffset * -1f, safeArea.y);
 				}
 			}
 		}
