@@ -227,8 +227,7 @@ public class ProfileMenuAvatarSelector : MonoBehaviour, IBeginDragHandler, IEndD
     private Transform LastSelectedAvatar()
     {
         string avatarString = PlayerManager.Instance.UserAvatar.name;
-        var avatar = avatarContainer.Find(avatarString);
-        return avatar;
+        return avatarContainer.Find(avatarString);
     }
 
     private void SelectorBehaviour()
