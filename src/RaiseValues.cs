@@ -189,9 +189,7 @@ public class RaiseValues
     private long SetRaiseBarStep(float _multiplier)
     {
         int closestStepIndex = Mathf.RoundToInt(_multiplier * (sliderValues.Count - 1));
-        long amount = sliderValues[closestStepIndex];
-
-        return amount;
+        return sliderValues[closestStepIndex];
     }
 
 }
