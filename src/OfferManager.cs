@@ -60,13 +60,13 @@ public class OfferManager : MonoBehaviour {
     }
 
     private void OnSceneLoaded(Scene scene, LoadSceneMode loadSceneMode) {
-        if (scene.name != "StartScreen") {
+        if (scene.name != SceneNames.START_SCENE) {
             HandleAlerts();
         }
 
         // Out-of-chips and out-of-tickets checks run only when the world scene is entered from
         // another scene, not straight from the start screen.
-        if (scene.name == SceneNames.WORLD_SCENE && SceneLoader.Instance.PreviousSceneName != "StartScreen") {
+        if (scene.name == SceneNames.WORLD_SCENE && SceneLoader.Instance.PreviousSceneName != SceneNames.START_SCENE) {
             StartCoroutine(CheckForOutOfTicketsOffer());
             StartCoroutine(CheckForOutOfChipsOffer());
 

@@ -55,7 +55,7 @@ public class PrivacyManager : Singleton<PrivacyManager>
     {
         // Shows the prompt only once the start screen has been left and a prompt is still pending
         // from an earlier run.
-        if (SceneLoader.Instance.PreviousSceneName == "StartScreen" && Singleton<SaveAndLoadProxy>.Instance.HasKey(SAVE_KEY_PENDING_CONSENT))
+        if (SceneLoader.Instance.PreviousSceneName == SceneNames.START_SCENE && Singleton<SaveAndLoadProxy>.Instance.HasKey(SAVE_KEY_PENDING_CONSENT))
         {
             ShowConsentMessage();
         }

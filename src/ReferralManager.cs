@@ -276,7 +276,7 @@ public class ReferralManager : Singleton<ReferralManager> {
 	/// shows only once, and "existing user" wins when both are set.
 	/// </summary>
 	private void CheckExceptionForInstallCode () {
-		if(SceneManager.GetActiveScene().name != "StartScreen" && ClusterAnimationManager.IsIntroAnimationDone) 
+		if(SceneManager.GetActiveScene().name != SceneNames.START_SCENE && ClusterAnimationManager.IsIntroAnimationDone) 
         { 
 			if (_receivedInstallCodeForExistingUser) 
             {
@@ -406,7 +406,7 @@ public class ReferralManager : Singleton<ReferralManager> {
 	}
 
 	private void TryToGiveInviterReward () {
-		if (SceneManager.GetActiveScene().name != "StartScreen" && ClusterAnimationManager.IsIntroAnimationDone && _newInvitees.Count > 0) 
+		if (SceneManager.GetActiveScene().name != SceneNames.START_SCENE && ClusterAnimationManager.IsIntroAnimationDone && _newInvitees.Count > 0) 
         {
             string rewardPopupText = string.Empty;
             // Reward scales with invitee count; for example 3 invitees in cluster 2 give 3 * 6000
