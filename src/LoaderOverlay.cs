@@ -8,5 +8,4 @@ using UnityEngine.UI;
 /// </summary>
 public class LoaderOverlay : BaseMenu 
 {
-    public LoaderOverlay() { }
 }

@@ -3,8 +3,6 @@ using UnityEngine;
 
 public class Pulse : MonoBehaviour {
 
-    public Pulse() { }
-
     void OnEnable()
     {
         // The scale yoyos to 1.25 and back every 0.4s without end. The id includes the instance id

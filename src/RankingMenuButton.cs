@@ -3,9 +3,6 @@ using UnityEngine.UI;
 
 public class RankingMenuButton : MonoBehaviour {
 
-	public RankingMenuButton() {
-	}
-
 	/// <summary>
 	/// The ranking button is hidden in daily challenge and notorious spots and stays hidden until
 	/// something enables it again.
